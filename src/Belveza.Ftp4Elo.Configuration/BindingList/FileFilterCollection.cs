@@ -1,0 +1,13 @@
+using System;
+using System.ComponentModel;
+
+namespace Belveza.Ftp4Elo.Configuration
+{
+    [Serializable]
+    public class FileFilterCollection : BindingList<FileFilter>
+    {
+        public FileFilterCollection()
+        {
+        }
+    }
+}

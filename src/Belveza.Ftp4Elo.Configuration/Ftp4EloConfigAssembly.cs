@@ -1,0 +1,11 @@
+using System;
+
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public class Ftp4EloConfigAssemblyAttribute : Attribute
+    {
+        public Ftp4EloConfigAssemblyAttribute()
+        {
+        }
+    }
+}

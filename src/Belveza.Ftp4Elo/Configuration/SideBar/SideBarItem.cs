@@ -1,0 +1,18 @@
+using System;
+using System.Linq;
+
+using Belveza.Forms.Attributes;
+using Belveza.Ftp4Elo.Configuration.Security;
+
+namespace Belveza.Ftp4Elo.Configuration.SideBar
+{
+    [Serializable()]
+    [DataActionAttribute(
+        Caption = "ELO-DropZone-Import",
+        Tooltip = "Import DropZone settings from ELO",
+        ActionType = typeof(SideBarELOImportAction)
+    )]
+    public class SideBarItem : CloningParentBase
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.ComponentModel;
+
+namespace Belveza.Ftp4Elo.Configuration
+{
+	[Serializable()]
+
+	public class AutomationRuleCollection : BindingList<AutomationRule>
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+using Belveza.Forms.Attributes;
+using Belveza.Ftp4Elo.Configuration.Security;
+
+namespace Belveza.Ftp4Elo.Configuration {
+    public class O365Repository : RepositoryBase {
+    }
+}

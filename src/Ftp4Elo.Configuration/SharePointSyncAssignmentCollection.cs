@@ -1,0 +1,10 @@
+using System;
+using System.ComponentModel;
+
+namespace Belveza.Ftp4Elo.Configuration
+{
+	[Serializable]
+	public class SharePointSyncAssignmentCollection : BindingList<SharePointSyncAssignment>
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using System.ComponentModel;
+using System.Xml.Serialization;
+
+namespace Belveza.Ftp4Elo.Configuration
+{
+	public class SimulationMetaKeyCollection : BindingList<SimulationMetaKey>
+	{
+	}
+}

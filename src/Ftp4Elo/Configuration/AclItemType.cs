@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public enum AclItemType
+    {
+        MustExist,
+        User,
+        Group
+    }
+}

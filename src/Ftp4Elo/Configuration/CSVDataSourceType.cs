@@ -1,0 +1,8 @@
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public enum CSVDataSourceType
+    {
+        MetaData=1,
+        FlatFile=2
+    }
+}

@@ -1,0 +1,10 @@
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public enum DataServiceType
+    {
+        None,
+        UDS,
+        SAPIdxConnector,
+        JDBC
+    }
+}

@@ -1,0 +1,15 @@
+using System.Xml.Serialization;
+
+namespace Belveza.Ftp4Elo.Configuration.Enterprise
+{
+    public class LocalizationTable
+    {
+        public LocalizationTable()
+        {
+
+        }
+    }
+
+
+
+}

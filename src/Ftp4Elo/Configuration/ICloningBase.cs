@@ -1,0 +1,7 @@
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public interface ICloningBase
+    {
+        string GetMD5();
+    }
+}

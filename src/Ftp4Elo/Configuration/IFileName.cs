@@ -1,0 +1,7 @@
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public interface IFileName
+    {
+        string FileName { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public interface IParentObject
+    {
+        object Parent { get; }
+    }
+}

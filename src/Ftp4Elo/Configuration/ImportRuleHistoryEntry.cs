@@ -1,0 +1,6 @@
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public class ImportRuleHistoryEntry
+    {
+    }
+}

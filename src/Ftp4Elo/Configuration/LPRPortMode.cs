@@ -1,0 +1,8 @@
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public enum LPRPortMode
+    {
+        Raw,
+        LPR
+    }
+}

@@ -1,0 +1,9 @@
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public enum SAPRepositoryActionType
+    {
+        Custom,
+        BarcodeUpload,
+        IndexDownload
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Belveza.Ftp4Elo.Configuration
+{
+    public enum ViewColumnType
+    {
+        String,
+        Decimal,
+        Date
+    }
+}

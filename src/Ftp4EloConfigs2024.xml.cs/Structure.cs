@@ -1,0 +1,76 @@
+using System.Xml.Serialization;
+using System.Xml;
+using System.ComponentModel;
+using System;
+using System.IO;
+
+namespace Belveza.Ftp4Elo.Configuration
+{
+    [Serializable]
+    [XmlRoot("structure")]
+    public class Structure : BindingList<Element>, IXmlSerializable
+    {
+        #region IXmlSerializable Members
+
+        System.Xml.Schema.XmlSchema IXmlSerializable.GetSchema()
+        {
+            return null;
+        }
+
+        void IXmlSerializable.ReadXml(XmlReader reader)
+        {
+            int depth = reader.Depth;
+            while (reader.Read())
+            {
+                if (reader.LocalName.CompareTo("element") == 0)
+                {
+                    XmlDocument doc = new XmlDocument();
+                    XmlReader read = reader.ReadSubtree();
+
+                    doc.Load(read);
+
+                    XmlNode node = doc.FirstChild;
+                    using (MemoryStream strm = new MemoryStream())
+                    {
+                        doc.Save(strm);
+                        strm.Position = 0;
+
+                        XmlDocument d = new XmlDocument();
+                        d.Load(strm);
+                        XmlElement elem = (XmlElement)d.SelectSingleNode("element");
+                        Element e = new Element();
+                        e.Value = elem.InnerText;
+                        Items.Add(e);
+                    }
+                }
+                if (depth == reader.Depth)
+                {
+                    break;
+                }
+            }
+            reader.ReadEndElement();
+        }
+
+        void IXmlSerializable.WriteXml(XmlWriter writer)
+        {
+            XmlSerializer ser = new XmlSerializer(typeof(Element), new XmlRootAttribute("element"));
+            foreach (Element elem in Items)
+            {
+                using (MemoryStream strm = new MemoryStream())
+                {
+                    ser.Serialize(strm, elem);
+                    strm.Position = 0;
+
+                    XmlDocument d = new XmlDocument();
+                    d.Load(strm);
+
+                    writer.WriteStartElement("element");
+                    d.SelectSingleNode("element").WriteContentTo(writer);
+                    writer.WriteEndElement();
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+using System.ComponentModel;
+
+namespace Belveza.Ftp4Elo.Configuration
+{
+	[System.Serializable]
+	public class CSVDataImportCollection : BindingList<CSVDataImport>
+	{
+	}
+}
