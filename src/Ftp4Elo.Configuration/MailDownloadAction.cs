@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 
 using Belveza.Forms.Attributes;
-using Belveza.Ftp4Elo.Configuration.Util;
 
 namespace Belveza.Ftp4Elo.Configuration {
 	[Serializable]

@@ -2,6 +2,7 @@ using Belveza.Forms.Attributes;
 using System.Xml.Serialization;
 
 namespace Belveza.Ftp4Elo.Configuration {
+	[System.Serializable]
 	public class MonitoringSettings : CloningBase<MonitoringSettings> {
 		private bool m_enabled						= false;
 		private ServerConfig m_parentConfig			= null;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 
 using Belveza.Forms.Attributes;
-using Belveza.Ftp4Elo.Configuration.Analysis;
 
 namespace Belveza.Ftp4Elo.Configuration {
 	[Serializable]

@@ -1,8 +1,6 @@
-using Belveza.Ftp4Elo.Configuration.Attributes;
 using System;
 using System.Drawing.Design;
 using System.Xml.Serialization;
-using Belveza.ComponentModel.Design;
 
 namespace Belveza.Ftp4Elo.Configuration
 {

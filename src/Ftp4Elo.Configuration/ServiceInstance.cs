@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-using Belveza.Runtime.InteropServices.Java.Configuration;
 using System.IO;
 using DevExpress.XtraEditors;
 using System.Windows.Forms;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using Belveza.IO.Support;
 using System.Xml;
 
 namespace Belveza.Ftp4Elo.Configuration

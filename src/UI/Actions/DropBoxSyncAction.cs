@@ -1,12 +1,10 @@
 using System;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using DevExpress.Data.Mask;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using Belveza.Forms.Azure;
 
 namespace Belveza.Ftp4Elo.Configuration
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using EloixClient.BusinessService.Objects;
 using EloixClient.IndexServer;
 using Belveza.Runtime.Wrappers.ELOIndexServerBS;
 using Belveza.Utils;

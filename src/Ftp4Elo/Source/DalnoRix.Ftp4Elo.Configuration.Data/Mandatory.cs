@@ -40,7 +40,7 @@ namespace Belveza.Ftp4Elo.Configuration
         }
 
         private string m_properties;
-        [DataEditor(EditorType = Forms.Attributes.EditorType.TextBox, AcceptsTab = true, FontName = "Courier New")]
+        [DataEditor(EditorType = EditorType.TextBox, AcceptsTab = true, FontName = "Courier New")]
         public string Properties
         {
             get

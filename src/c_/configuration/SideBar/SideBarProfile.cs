@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using Belveza.Containers;
 using Belveza.Forms.Attributes;
 using Belveza.Parsers.Expressions;
 using System.Reflection;

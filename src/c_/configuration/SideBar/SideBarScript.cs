@@ -1,7 +1,6 @@
 using System;
 using System;
 using System.Xml.Serialization;
-using Belveza.Containers;
 using Belveza.Forms.Attributes;
 
 namespace Belveza.Ftp4Elo.Configuration.SideBar

@@ -1,7 +1,6 @@
 using Belveza.Forms.Attributes;
 using System.IO;
 using System.Diagnostics;
-using Belveza.Forms.Wrappers;
 
 namespace Belveza.Ftp4Elo.Configuration.SideBar
 {

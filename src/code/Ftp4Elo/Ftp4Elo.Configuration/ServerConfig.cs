@@ -1,12 +1,7 @@
 using Ionic.Zip;
 using Newtonsoft.Json;
-using Belveza.ECM.XML.MetadataSets;
-using Belveza.Ftp4Elo.Configuration.Attributes;
-using Belveza.Ftp4Elo.Configuration.Extensions;
 using Belveza.Ftp4Elo.Configuration.Monitoring;
-using Belveza.IO.Extensions;
 using Belveza.Parsers.Expressions;
-using Belveza.Runtime.InteropServices.Java.Configuration;
 using Belveza.Security;
 using System;
 using System.Collections.Generic;
@@ -360,8 +355,8 @@ namespace Belveza.Ftp4Elo.Configuration
         [XmlElement("keystorepassword")]
         public string KeystorePassword
         {
-            get { string retVal = string.Empty; if (Utils.IsEncrypted(m_keystorePassword)) retVal = Utils.DecryptPassword(m_keystorePassword); else retVal = m_keystorePassword; return retVal; }
-            set { if (!Utils.IsEncrypted(value)) m_keystorePassword = Utils.EncryptPassword(value); else m_keystorePassword = value; SetDirty(); }
+            get { string retVal = string.Empty; if (Belveza.Security.Utils.IsEncrypted(m_keystorePassword)) retVal = Belveza.Security.Utils.DecryptPassword(m_keystorePassword); else retVal = m_keystorePassword; return retVal; }
+            set { if (!Belveza.Security.Utils.IsEncrypted(value)) m_keystorePassword = Belveza.Security.Utils.EncryptPassword(value); else m_keystorePassword = value; SetDirty(); }
         }
 
         public GlobalSettings GlobalSettings
@@ -396,6 +391,8 @@ namespace Belveza.Ftp4Elo.Configuration
         [XmlArrayItem("saprepository", typeof(SAPRepository))]
         [XmlArrayItem("ngxrepository", typeof(NGXRepository))]
         [XmlArrayItem("sharepointrepository", typeof(SharePointRepository))]
+        [XmlArrayItem("cmisrepository", typeof(CmisRepository))]
+        [XmlArrayItem("o365repository", typeof(O365Repository))]
         public RepositoryCollection Repositories
         {
             get { return m_repositories; }
@@ -608,8 +605,10 @@ namespace Belveza.Ftp4Elo.Configuration
                         if (System.IO.Directory.Exists(dir))
                         {
                             string[] files = Directory.GetFiles(dir, "importrule*.xml");
+                            m_importRules.Clear();
                             foreach (string f in files)
                             {
+                                foreach (ImportRule rule in ImportRulesDefFile.FromFile(f).ImportRules) m_importRules.Add(rule);
                             }
 
                         }

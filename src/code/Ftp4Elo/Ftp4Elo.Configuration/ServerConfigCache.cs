@@ -1,10 +1,5 @@
-using Extensions;
 using Newtonsoft.Json;
-using Belveza.ECM.Formats.Xml.Extensions;
 using Belveza.Ftp4Elo.Configuration;
-using Belveza.Ftp4Elo.Configuration.Common;
-using Belveza.Ftp4Elo.Configuration.ConsoleApp;
-using Belveza.Ftp4Elo.Configuration.Extensions;
 using Belveza.Parsers.Expressions;
 using System;
 using System.IO;

@@ -3,7 +3,6 @@
 using System;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using Belveza.Runtime.InteropServices.Java.Configuration;
 using Belveza.Parsers.Expressions;
 using System.Reflection;
 using System.ComponentModel;

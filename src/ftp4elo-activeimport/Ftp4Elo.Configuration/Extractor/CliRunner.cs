@@ -57,7 +57,7 @@ namespace Belveza.Ftp4Elo.Configuration
 				environment.Add("PSModulePath", Tools.JoinPath(Environment.GetEnvironmentVariable("PSModulePath"), psModulePath));
 			}
 
-			Belveza.Runtime.InteropServices.Java.Configuration.SysEnvironment.GetInstance().GetEnvironmentVariablesDictionary(environment, true);
+			SysEnvironment.GetInstance().GetEnvironmentVariablesDictionary(environment, true);
 
 			foreach (var pair in environment)
 			{

@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 
 namespace Belveza.Ftp4Elo.Configuration
 {
+    [Serializable]
     public class XMLMetaDocumentFormatRegistry
     {
         #region Variables

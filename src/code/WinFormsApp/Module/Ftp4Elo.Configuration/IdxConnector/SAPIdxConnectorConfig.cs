@@ -12,7 +12,7 @@ namespace Belveza.Ftp4Elo.Configuration.IdxConnector
             SAPIdxConnectorConfig tmpRetVal = new SAPIdxConnectorConfig();
             tmpRetVal.SAPMinConnections = rep.MinConnections;
             tmpRetVal.SAPMaxConnections = rep.MaxConnections;
-            tmpRetVal.SAPPassword = Utils.EncryptPassword(rep.Password);
+            tmpRetVal.SAPPassword = Belveza.Security.Utils.EncryptPassword(rep.Password);
             tmpRetVal.SAPUserName = rep.UserName;
             tmpRetVal.SAPHost = rep.Host;
             tmpRetVal.SAPClient = rep.Client;

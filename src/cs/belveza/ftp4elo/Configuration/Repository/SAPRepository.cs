@@ -130,13 +130,13 @@ namespace Belveza.Ftp4Elo.Configuration
             get
             {
                 String password = String.Empty;
-                if (Utils.IsEncrypted(m_httpPassword)) password = Utils.DecryptPassword(m_httpPassword);
+                if (Belveza.Security.Utils.IsEncrypted(m_httpPassword)) password = Belveza.Security.Utils.DecryptPassword(m_httpPassword);
                 else password = m_httpPassword;
                 return password;
             }
             set
             {
-                if (!Utils.IsEncrypted(value)) m_httpPassword = Utils.EncryptPassword(value);
+                if (!Belveza.Security.Utils.IsEncrypted(value)) m_httpPassword = Belveza.Security.Utils.EncryptPassword(value);
                 else m_httpPassword = value;
             }
         }
@@ -202,13 +202,13 @@ namespace Belveza.Ftp4Elo.Configuration
 			get
 			{
                 String password = String.Empty;
-                if (Utils.IsEncrypted(m_password)) password = Utils.DecryptPassword(m_password);
+                if (Belveza.Security.Utils.IsEncrypted(m_password)) password = Belveza.Security.Utils.DecryptPassword(m_password);
                 else password = m_password;
                 return password;
 			}
 			set
 			{
-                if (!Utils.IsEncrypted(value)) m_password = Utils.EncryptPassword(value);
+                if (!Belveza.Security.Utils.IsEncrypted(value)) m_password = Belveza.Security.Utils.EncryptPassword(value);
                 else m_password = value;
                 RaisePropertyChanged("Password");
 			}
