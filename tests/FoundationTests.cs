@@ -4,6 +4,8 @@ using System.Reflection;
 using Belveza.Ftp4Elo.Configuration;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Belveza.Ftp4Elo.Configuration.Tests
 {
     public class FoundationTests
@@ -69,6 +71,22 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             string dir = Path.Combine(Path.GetTempPath(), "ftp4elo-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
+        }
+
+        /// <summary>Copies the example's sample home into a new folder, makes it the home path and returns its configuration folder.</summary>
+        public static string CopySample()
+        {
+            string home = Create();
+            string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample");
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(home, file.Substring(source.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            Ftp4EloGlobals.HomePath = home;
+            ActionFactory.CollectTypes(true);
+            return Path.Combine(home, "res", "conf");
         }
     }
 }

@@ -3,6 +3,7 @@ using Belveza.Security;
 
 namespace Belveza.Ftp4Elo.Configuration
 {
+	[System.Serializable]
 	public class SFTPServerSettings:INotifyPropertyChanged
 	{
 

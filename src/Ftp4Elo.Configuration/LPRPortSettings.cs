@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 
 namespace Belveza.Ftp4Elo.Configuration {
+	[Serializable]
 	public class LPRPortSettings : INotifyPropertyChanged {
 		private string m_aliasName				= null;
 		private bool m_enabled					= false;

@@ -42,7 +42,7 @@ namespace Belveza.Ftp4Elo.Configuration
 			set { m_userName = value; RaisePropertyChanged("UserName"); }
 		}
 
-		[XmlElement("endpointurl")]
+		[XmlIgnore]
 		public virtual string EndPointURL
 		{
 			get { return m_endPointURL; }
@@ -84,6 +84,13 @@ namespace Belveza.Ftp4Elo.Configuration
 		{
 			get { return m_enabled; }
 			set { m_enabled = value; RaisePropertyChanged("Enabled"); }
+		}
+
+		[XmlElement("endpointurl")]
+		public override string EndPointURL
+		{
+			get { return m_endPointURL; }
+			set { m_endPointURL = value; RaisePropertyChanged("EndPointURL"); }
 		}
 
 		[XmlElement("password")]

@@ -79,7 +79,7 @@ namespace Belveza.Ftp4Elo.Configuration
                             }
                             else if (value is int || value is long) value = value.ToString();
                             else if (value is double || value is float || value is decimal) value = System.Convert.ToDecimal(value).ToString("0.00", invCulture);
-                            else value = value.ToString();
+                            else if (!(value is System.Collections.IList)) value = value.ToString();
                         }
                         retVal[pi.Name] = value;
                     }
