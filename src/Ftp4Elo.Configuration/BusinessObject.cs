@@ -47,6 +47,7 @@ namespace Belveza.Ftp4Elo.Configuration
 		}
 
 		[XmlIgnore()]
+		[Newtonsoft.Json.JsonIgnore]
 		public BusinessObjectRegistry Registry
 		{
 			get { return m_registry; }

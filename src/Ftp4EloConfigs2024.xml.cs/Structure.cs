@@ -38,8 +38,7 @@ namespace Belveza.Ftp4Elo.Configuration
                         XmlDocument d = new XmlDocument();
                         d.Load(strm);
                         XmlElement elem = (XmlElement)d.SelectSingleNode("element");
-                        Element e = new Element();
-                        e.Value = elem.InnerText;
+                        Element e = (Element)new XmlSerializer(typeof(Element), new XmlRootAttribute("element")).Deserialize(new XmlNodeReader(elem));
                         Items.Add(e);
                     }
                 }

@@ -249,6 +249,7 @@ namespace Belveza.Ftp4Elo.Configuration
         }
 
         [XmlIgnore]
+        [JsonIgnore]
         public BusinessObjectRegistry BusinessObjectRegistry
         {
             get { return m_businessRegistry; }
@@ -573,6 +574,7 @@ namespace Belveza.Ftp4Elo.Configuration
             }
         }
         [XmlIgnore]
+        [JsonIgnore]
         public ImportRuleCollection Parent
         {
             get { return m_parent; }

@@ -20,6 +20,7 @@ namespace Belveza.Ftp4Elo.Configuration
             if (string.IsNullOrEmpty(configDir))
                 configDir = Ftp4EloGlobals.ConfigPath;
             m_configDir = configDir;
+            refreshItems();
         }
 
         /// <summary>

@@ -79,6 +79,7 @@ namespace Belveza.Ftp4Elo.Configuration
 		}
 
 		[XmlIgnore]
+		[Newtonsoft.Json.JsonIgnore]
 		public BusinessObjectRegistry Registry
 		{
 			get { return this.m_registry; }

@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Linq;
+using Belveza.Ftp4Elo.Configuration;
+using Xunit;
+
+namespace Belveza.Ftp4Elo.Configuration.Tests
+{
+    public class ImportRuleTests
+    {
+        private static ImportRulesDefFile BuildRules()
+        {
+            var file = new ImportRulesDefFile();
+            var rule = new ImportRule { ShortName = "Invoice", GlobalName = "InvoiceRule", DocType = "Invoice" };
+            file.ImportRules.Add(rule);
+
+            var docType = new DocTypeDefinition { Name = "Invoice" };
+            docType.Properties.Add(new DocTypeProperty { Name = "Amount", AspectName = "Amounts" });
+            rule.DocTypes.Add(docType);
+            rule.MetaMappings.Add(new MetaMapping { Source = "{INVNO}", Destination = "INVOICE_NUMBER" });
+            rule.Variables.Add(new Variable { Name = "Year", Value = "2024" });
+            rule.ValidityChecks.Add(new ValidityCheck { Type = ValidityCheckType.Integer, Min = "1", Max = "9" });
+            var structure = new Structure();
+            structure.Add(new Element { Value = "Invoices", MustExist = true });
+            structure.Add(new Element { Value = "2024" });
+            rule.Structures.Add(structure);
+            var bag = new SimulationPropertyBag { Name = "Sample" };
+            bag.Properties.Set("INVNO", "4711");
+            rule.SimulationPropertyBags.Add(bag);
+            var bo = new BusinessObject { Name = "Customer" };
+            bo.Properties.Add(new BusinessObjectProperty { Name = "CustomerNo", PrimaryKey = true });
+            rule.BusinessObjects.Add(bo);
+            var mapping = new BusinessObjectMapping { ObjectID = bo.ID, MaskName = "Customer" };
+            mapping.PropertyMappings.Add(new BusinessObjectPropertyMapping { PropertyID = bo.Properties[0].ID, ImportMapping = "{CUSTNO}" });
+            rule.BusinessObjectMappings.Add(mapping);
+            rule.CSVDataImportList.Add(new CSVDataImport { TableName = "Customers" });
+            rule.ActionDefinitionButtons.Add(new ActionDefinitionButton { ButtonId = "approve" });
+            rule.SAPConnection.SAPObject = "BKPF";
+            return file;
+        }
+
+        private static void AssertSameRule(ImportRule expected, ImportRule actual)
+        {
+            Assert.Equal(expected.Guid, actual.Guid);
+            Assert.Equal("Invoice", actual.ShortName);
+            Assert.Equal("Amount", actual.DocTypes.Single().Properties.Single().Name);
+            Assert.Equal("INVOICE_NUMBER", actual.MetaMappings.Single().Destination);
+            Assert.Equal("2024", actual.Variables.Single().Value);
+            Assert.Equal("9", actual.ValidityChecks.Single().Max);
+            Assert.Equal(new[] { "Invoices", "2024" }, actual.Structures.Single().Select(e => e.Value));
+            Assert.True(actual.Structures.Single()[0].MustExist);
+            Assert.Equal("4711", actual.SimulationPropertyBags.Single().Properties.Single().Value);
+            Assert.Equal("CustomerNo", actual.BusinessObjects.Single().Properties.Single().Name);
+            Assert.Equal("{CUSTNO}", actual.BusinessObjectMappings.Single().PropertyMappings.Single().ImportMapping);
+            Assert.Equal("Customer", actual.BusinessObjectMappings.Single().BusinessObjectName);
+            Assert.Equal("Customers", actual.CSVDataImportList.Single().TableName);
+            Assert.Equal("approve", actual.ActionDefinitionButtons.Single().ButtonId);
+            Assert.Equal("BKPF", actual.SAPConnection.SAPObject);
+        }
+
+        [Fact]
+        public void RuleFilesRoundTripAsXmlAndJson()
+        {
+            string dir = TestDir.Create();
+            ImportRulesDefFile rules = BuildRules();
+            string xml = Path.Combine(dir, "ImportRule-invoices.xml");
+            rules.Save(xml);
+
+            ImportRulesDefFile loaded = ImportRulesDefFile.FromDir(dir).Single();
+            AssertSameRule(rules.ImportRules[0], loaded.ImportRules[0]);
+            Assert.Equal(rules.Guid, loaded.Guid);
+
+            string json = Path.Combine(dir, "rules.json");
+            loaded.Save(json);
+            Assert.Contains("\"ShortName\":\"Invoice\"", File.ReadAllText(json));
+
+            string copy = Path.Combine(dir, "copy.xml");
+            loaded.SaveCopy(copy);
+            AssertSameRule(rules.ImportRules[0], ImportRulesDefFile.FromFile(copy).ImportRules[0]);
+            Assert.Equal(Path.Combine(dir, "Data", "Rules_" + loaded.Guid.ToString("N").ToUpper()), loaded.GetDataDir());
+        }
+
+        [Fact]
+        public void RuleFileWithoutGuidGetsOneAndIsSaved()
+        {
+            string dir = TestDir.Create();
+            string file = Path.Combine(dir, "ImportRule-old.xml");
+            File.WriteAllText(file, "<metaexport><importrule><shortname>Old</shortname></importrule></metaexport>");
+
+            ImportRulesDefFile loaded = ImportRulesDefFile.FromFile(file);
+
+            Assert.NotEqual(Guid.Empty, loaded.Guid);
+            Assert.Contains(loaded.Guid.ToString(), File.ReadAllText(file));
+            Assert.Equal(loaded.Guid, ImportRulesDefFile.FromFile(file).Guid);
+        }
+
+        [Fact]
+        public void RuleJsonRoundTrip()
+        {
+            ImportRule rule = BuildRules().ImportRules[0];
+            AssertSameRule(rule, ImportRule.FromJson(rule.ToJson()));
+        }
+
+        [Fact]
+        public void LoaderFindsRulesAndBusinessObjects()
+        {
+            string dir = TestDir.Create();
+            BuildRules().Save(Path.Combine(dir, "importrules-a.xml"));
+            var plain = new ImportRulesDefFile();
+            plain.ImportRules.Add(new ImportRule { ShortName = "Plain" });
+            plain.Save(Path.Combine(dir, "importrules-b.xml"));
+
+            var loader = new ImportRuleLoader(dir);
+
+            Assert.Equal(new[] { "Invoice", "Plain" }, loader.GetAllRules().Select(r => r.ShortName).OrderBy(n => n));
+            Assert.Equal("Invoice", loader.GetBusinessLogicRules().Single().ShortName);
+            Assert.Equal("Customer", loader.GetBusinessObjectByPrimaryKey("CustomerNo").Single().Name);
+            Assert.Empty(loader.GetBusinessObjectByPrimaryKey("Nothing"));
+        }
+    }
+}
