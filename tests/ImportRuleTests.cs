@@ -117,5 +117,104 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.Equal("Customer", loader.GetBusinessObjectByPrimaryKey("CustomerNo").Single().Name);
             Assert.Empty(loader.GetBusinessObjectByPrimaryKey("Nothing"));
         }
+    
+        [Fact]
+        public void RuleDetailsSapMappingsDataDirCacheVersionAndTrees()
+        {
+            var rule = new ImportRule();
+            rule.MetaMappings.Add(new MetaMapping { Destination = "sappath", Source = "'kept'" });
+            rule.InsertSAPMetaMappings("BC", "4X", "AROBJ");
+            Assert.Equal(10, rule.MetaMappings.Count);
+            Assert.Equal("{BC}", rule.MetaMappings.Single(m => m.Destination == "SAPBARC").Source);
+            Assert.Equal("'kept'", rule.MetaMappings.Single(m => m.Destination == "SAPPATH").Source);
+
+            string dir = TestDir.Create();
+            ImportRulesDefFile file = BuildRules();
+            file.Save(Path.Combine(dir, "importrule-a.xml"));
+            ImportRule saved = file.ImportRules[0];
+            string dataDir = saved.GetDataDir();
+            Assert.Equal(Path.Combine(file.GetDataDir(), "Rule_" + saved.Guid.ToString("N").ToUpper()), dataDir);
+
+            string sample = Path.Combine(dir, "sample.pdf");
+            File.WriteAllText(sample, "pdf");
+            ServerConfigCache cache = saved.GetConfigCache();
+            var simFile = new XMLSimulationFile { FileName = sample };
+            cache.XMLSimulationFiles.Add(simFile);
+            cache.Save();
+            Assert.Equal("pdf", File.ReadAllText(Path.Combine(dataDir, simFile.Guid + ".pdf")));
+            ServerConfigCache reloaded = ServerConfigCache.FromFile(Path.Combine(dataDir, "simfiles.xml"));
+            Assert.False(reloaded.XMLSimulationFiles.GetByGuid(simFile.Guid).IsNewFile);
+            File.WriteAllText(Path.Combine(dataDir, "broken.xml"), "not xml");
+            Assert.Empty(ServerConfigCache.FromFile(Path.Combine(dataDir, "broken.xml")).XMLSimulationFiles);
+
+            long version = saved.Version;
+            Assert.True(saved.OnValidate());
+            Assert.Equal(version + 1, saved.Version);
+            Assert.Equal(Environment.UserName, saved.ModifiedBy);
+
+            var structures = new StructureCollection();
+            structures.Add(new Structure { new Element { Value = "A" }, new Element { Value = "B" } });
+            structures.Add(new Structure { new Element { Value = "A" }, new Element { Value = "C" } });
+            StructureTree tree = structures.FillStructureTree(new StructureTree());
+            Element a = tree.Single();
+            Assert.Equal(new[] { "B", "C" }, a.Children.Select(e => e.Value));
+            Assert.Equal(ElementType.Document, a.Children[0].Children.Single().Type);
+            Assert.Equal(ElementType.Reference, a.Children[1].Children.Single().Type);
+            Assert.True(tree.HasDocument());
+        }
+
+        [Fact]
+        public void SimulationValuesAndBusinessObjectRegistry()
+        {
+            var props = new SimulationPropertyCollection();
+            props.Set("Date", "20240131");
+            props.Set("date", "31.01.2024");
+            Assert.Single(props);
+            props[0].Type = SimulationPropertyType.DateTime;
+            Assert.Equal(new DateTime(2024, 1, 31), props[0].GetNativeValue());
+            props.Set("Amount", "1,5");
+            props[1].Type = SimulationPropertyType.Decimal;
+            props[1].CultureId = "de-DE";
+            Assert.Equal(1.5m, props[1].GetNativeValue());
+            props.Set("Bad", "garbage");
+            props[2].Type = SimulationPropertyType.DateTime;
+            Assert.Equal("garbage", props[2].GetNativeValue());
+
+            ImportRule rule = BuildRules().ImportRules[0];
+            rule.BusinessObjects[0].Properties.Add(new BusinessObjectProperty { Name = "City" });
+            rule.BusinessObjectRegistry.RefreshAllProperties();
+            Assert.Equal(new[] { "CustomerNo", "City" }, rule.BusinessObjectRegistry.AllProperties.Select(p => p.Name));
+        }
+
+        [Fact]
+        public void ZipUtilsPackAndRestoreATree()
+        {
+            string src = TestDir.Create();
+            Directory.CreateDirectory(Path.Combine(src, "conf", "sub"));
+            File.WriteAllText(Path.Combine(src, "conf", "server.xml"), "<configuration/>");
+            File.WriteAllText(Path.Combine(src, "conf", "sub", "a.pdf"), "pdf");
+            string zip = Path.Combine(TestDir.Create(), "bundle.zip");
+            var zipper = new ZipUtils();
+
+            zipper.ProcessDir(src, src, null, SearchOption.AllDirectories, zip);
+            Assert.Equal(new[] { "conf" }, zipper.GetZipRootDirs(zip));
+            string target = zipper.UnzipFile(zip);
+            Assert.Equal("pdf", File.ReadAllText(Path.Combine(target, "conf", "sub", "a.pdf")));
+
+            string flat = Path.Combine(TestDir.Create(), "flat.zip");
+            zipper.ProcessFiles(new[] { Path.Combine(src, "conf", "server.xml") }, flat, null);
+            Assert.Equal(new[] { "server.xml" }, zipper.GetZipRootDirs(flat));
+
+            string evil = Path.Combine(TestDir.Create(), "evil.zip");
+            using (var z = new Ionic.Zip.ZipFile())
+            {
+                z.AddEntry("../outside.txt", "x");
+                z.Save(evil);
+            }
+            Assert.Throws<InvalidDataException>(() => zipper.UnzipFile(evil));
+
+            Assert.True(zipper.FilenameMatchesPattern("a.pdf", "*.pdf"));
+            Assert.False(zipper.FilenameMatchesPattern("a.txt", "*.pdf"));
+        }
     }
 }

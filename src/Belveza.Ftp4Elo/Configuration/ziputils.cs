@@ -392,7 +392,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     {
                         continue;
                     }
-                    string filePath = Path.Combine(targetDir, entry.FileName.Replace("/", @"\"));
+                    string filePath = Path.Combine(targetDir, entry.FileName.Replace('/', Path.DirectorySeparatorChar));
                     if (!Path.GetFullPath(filePath).StartsWith(targetRoot, StringComparison.OrdinalIgnoreCase))
                     {
                         throw new InvalidDataException("Zip entry '" + entry.FileName + "' lies outside of the target directory.");
