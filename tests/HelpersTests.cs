@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Belveza.Ftp4Elo.Configuration;
+using Belveza.Ftp4Elo.Configuration.Html;
 using Xunit;
 
 namespace Belveza.Ftp4Elo.Configuration.Tests
@@ -22,6 +23,28 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.Equal("stamp.exe", plugin.EXEFileName);
             Assert.Equal("red", plugin.Parameters.GetParameter("color").Value);
             Assert.Null(plugin.Parameters.GetParameter("size"));
+        }
+    
+        [Fact]
+        public void ListResultsDictionariesAndHtmlCleanUp()
+        {
+            SimpleListResult result = SimpleListResult.FromJson("{\"result\":[1,\"a\"],\"code\":2,\"detail\":\"d\"}");
+            Assert.Equal((ResponseCode)2, result.Code);
+            Assert.Equal(2, result.Result.Count);
+            Assert.Equal("d", result.Detail);
+
+            var dic = new SimpleDic();
+            dic["Key"] = "1";
+            dic["KEY"] = "2";
+            Assert.Single(dic);
+            Assert.Equal("2", dic["key"]);
+            Assert.Null(dic["other"]);
+
+            var html = new HtmlAgilityPack.HtmlDocument();
+            html.LoadHtml("<div style=\"a\" class=\"x\"><p style=\"b\">t</p><span class=\"y\">u</span></div>");
+            Assert.Equal(2, html.RemoveStyleAttributes());
+            Assert.Equal(2, html.RemoveClassAttributes());
+            Assert.Equal("<div><p>t</p><span>u</span></div>", html.DocumentNode.OuterHtml);
         }
     }
 }
