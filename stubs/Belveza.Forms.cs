@@ -151,3 +151,65 @@ namespace Belveza.Forms.Attributes
         }
     }
 }
+
+namespace Belveza.Forms
+{
+    using Belveza.Forms.Attributes;
+
+    /// <summary>A dialog hosting an IModalDialogControl with OK and Cancel.</summary>
+    public class ModalDialog : Form
+    {
+        private readonly Panel m_host = new Panel { Dock = DockStyle.Fill };
+        private readonly GroupBox m_group = new GroupBox { Dock = DockStyle.Fill };
+        private readonly Button m_ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Right };
+        private readonly Button m_cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
+        private Control m_mainControl;
+
+        public ModalDialog()
+        {
+            var buttons = new Panel { Dock = DockStyle.Bottom, Height = 32 };
+            buttons.Controls.Add(m_ok);
+            buttons.Controls.Add(m_cancel);
+            m_group.Controls.Add(m_host);
+            Controls.Add(m_group);
+            Controls.Add(buttons);
+            AcceptButton = m_ok;
+            CancelButton = m_cancel;
+            StartPosition = FormStartPosition.CenterParent;
+        }
+
+        /// <summary>The hosted control; when it is an IModalDialogControl it enables OK and may veto the closing.</summary>
+        public Control MainControl
+        {
+            get { return m_mainControl; }
+            set
+            {
+                m_host.Controls.Clear();
+                m_mainControl = value;
+                value.Dock = DockStyle.Fill;
+                m_host.Controls.Add(value);
+                if (value is IModalDialogControl modal)
+                {
+                    m_ok.Enabled = modal.OkEnabled;
+                    modal.OkEnabledChanged += (s, e) => m_ok.Enabled = modal.OkEnabled;
+                }
+            }
+        }
+
+        public string TextGroupControl
+        {
+            get { return m_group.Text; }
+            set { m_group.Text = value; }
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            DialogResult result = DialogResult;
+            if (m_mainControl is IModalDialogControl modal && !modal.OnDialogClose(ref result))
+                e.Cancel = true;
+            else
+                DialogResult = result;
+            base.OnFormClosing(e);
+        }
+    }
+}

@@ -1,7 +1,8 @@
-// Stand-in for the maker's library Belveza.Security (not obtainable): the password helpers the configuration classes call.
-// Secrets are encrypted with AES and written as "[Encrypted:<base64>]", the form SysEnvironment recognises.
+// Stand-in for the maker's library Belveza.Security (not obtainable): the password helpers the configuration classes call,
+// self-signed certificates and strong passwords. Secrets are encrypted with AES and written as "[Encrypted:<base64>]", the form SysEnvironment recognises.
 using System;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 
 namespace Belveza.Security
@@ -47,6 +48,68 @@ namespace Belveza.Security
                 using (var dec = aes.CreateDecryptor())
                     return Encoding.UTF8.GetString(dec.TransformFinalBlock(all, 16, all.Length - 16));
             }
+        }
+    }
+
+    public static class CertificateTools
+    {
+        /// <summary>A self-signed certificate with its private key, valid from now for the given days.</summary>
+        public static X509Certificate2 CreateSelfSignedCertificate(string subjectName, int keySize, int validityDays)
+        {
+            using (RSA rsa = RSA.Create(keySize))
+            {
+                var request = new CertificateRequest("CN=" + subjectName, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                using (X509Certificate2 cert = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddMinutes(-5), DateTimeOffset.UtcNow.AddDays(validityDays)))
+                    return new X509Certificate2(cert.Export(X509ContentType.Pfx), (string)null, X509KeyStorageFlags.Exportable);
+            }
+        }
+    }
+
+    public class PasswordGenerator
+    {
+        private const string Lower = "abcdefghijkmnopqrstuvwxyz";
+        private const string Upper = "ABCDEFGHJKLMNPQRSTUVWXYZ";
+        private const string Digits = "23456789";
+        private const string Symbols = "!#$%&*+-=?@_";
+        private readonly int m_length;
+
+        private PasswordGenerator(int length)
+        {
+            m_length = Math.Max(length, 4);
+        }
+
+        /// <summary>A generator of passwords with lower and upper case letters, digits and symbols.</summary>
+        public static PasswordGenerator StrongPassword(int length)
+        {
+            return new PasswordGenerator(length);
+        }
+
+        public string Generate()
+        {
+            string all = Lower + Upper + Digits + Symbols;
+            var chars = new char[m_length];
+            using (var rng = RandomNumberGenerator.Create())
+            {
+                string[] sets = { Lower, Upper, Digits, Symbols };
+                for (int i = 0; i < m_length; i++)
+                {
+                    string set = i < sets.Length ? sets[i] : all;
+                    chars[i] = set[Next(rng, set.Length)];
+                }
+                for (int i = m_length - 1; i > 0; i--)
+                {
+                    int j = Next(rng, i + 1);
+                    char c = chars[i]; chars[i] = chars[j]; chars[j] = c;
+                }
+            }
+            return new string(chars);
+        }
+
+        private static int Next(RandomNumberGenerator rng, int max)
+        {
+            var b = new byte[4];
+            rng.GetBytes(b);
+            return (int)(BitConverter.ToUInt32(b, 0) % (uint)max);
         }
     }
 }

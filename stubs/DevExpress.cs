@@ -22,3 +22,32 @@ namespace DevExpress.XtraEditors.DXErrorProvider
         void GetPropertyError(string propertyName, ErrorInfo info);
     }
 }
+
+namespace DevExpress.XtraEditors
+{
+    using System.Windows.Forms;
+
+    /// <summary>DevExpress' message box; shown here as the WinForms message box.</summary>
+    public static class XtraMessageBox
+    {
+        public static DialogResult Show(string text)
+        {
+            return MessageBox.Show(text);
+        }
+
+        public static DialogResult Show(string text, string caption)
+        {
+            return MessageBox.Show(text, caption);
+        }
+
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            return MessageBox.Show(text, caption, buttons, icon);
+        }
+
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            return MessageBox.Show(owner, text, caption, buttons, icon);
+        }
+    }
+}

@@ -216,5 +216,29 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.True(zipper.FilenameMatchesPattern("a.pdf", "*.pdf"));
             Assert.False(zipper.FilenameMatchesPattern("a.txt", "*.pdf"));
         }
+    
+        [Fact]
+        public void ConfigurationBundleReadsServerConfigRulesAndJsonFiles()
+        {
+            string conf = TestDir.CopySample();
+            ImportRulesDefFile rules = BuildRules();
+            rules.Save(Path.Combine(conf, "importrule-invoices.xml"));
+            File.WriteAllText(Path.Combine(conf, "sideBar.json"), "{}");
+            string zip = Path.Combine(TestDir.Create(), "bundle.zip");
+
+            ZipConfigStore.Build(conf, zip);
+
+            foreach (ZipConfigStore store in new[] { new ZipConfigStore(zip), new ZipConfigStore(File.ReadAllBytes(zip)), new ZipConfigStore(conf) })
+            {
+                Assert.Equal(2, store.ServerConfig.ImportDirectories.Count);
+                Assert.Equal("Invoice", store.GetImportRule("invoicerule").ShortName);
+                Assert.Equal("Invoice", store.GetImportRule(rules.ImportRules[0].Guid.ToString()).ShortName);
+                Assert.Null(store.GetImportRule("nothing"));
+                Assert.Equal("{}", store.JsonFiles["sideBar.json"]);
+                ConfigLookupResult found = store.Lookup("customer").Single();
+                Assert.Equal("Customer", found.BusinessObject.Name);
+                Assert.Single(store.Lookup());
+            }
+        }
     }
 }

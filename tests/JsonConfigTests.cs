@@ -85,5 +85,66 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             config.TileItems.Add(new SideBarTileItem { Id = "t2" });
             Assert.True(config.IsDirty);
         }
+    
+        [Fact]
+        public void JsonConfigStoreLoadsQueriesAndSavesDirtyFiles()
+        {
+            string dir = TestDir.Create();
+            File.WriteAllText(Path.Combine(dir, "sideBar.json"), @"{ ""tileItems"": [ { ""id"": ""t1"", ""caption"": ""Inbox"" } ] }");
+            File.WriteAllText(Path.Combine(dir, "mandatories.json"), @"{ ""mandatories"": [ { ""name"": ""Main"" } ] }");
+
+            var store = new JsonConfigStore(dir);
+
+            Assert.Same(store, JsonConfigStore.GetSingleton());
+            Assert.Equal(8, store.GetConfigFiles().Length);
+            var sideBar = (SideBarConfig)store.Query<SideBarConfig>();
+            Assert.Equal("Inbox", sideBar.TileItems.Single().Caption);
+            Assert.Equal("Main", ((MandatoryFile)store.Query<MandatoryFile>()).Mandatories.Single().Name);
+            Assert.Empty((System.Collections.IList)store.QueryObject(typeof(ServerConfigFile), "ServiceInstances"));
+            Assert.False(store.IsDirty);
+
+            sideBar.TileItems.Add(new SideBarTileItem { Id = "t2", Caption = "Archive" });
+            Assert.True(store.IsDirty);
+            store.Save();
+            Assert.False(store.IsDirty);
+            Assert.Contains("Archive", File.ReadAllText(Path.Combine(dir, "sideBar.json")));
+            Assert.False(File.Exists(Path.Combine(dir, "webApps.json")));
+
+            string zip = Path.Combine(TestDir.Create(), "bundle.zip");
+            ZipConfigStore.Build(dir, zip);
+            var zipped = new JsonConfigStore(zip);
+            Assert.Equal(2, ((SideBarConfig)zipped.Query<SideBarConfig>()).TileItems.Count);
+        }
+
+        [Fact]
+        public void ServerConfigFileHoldsInstancesAndMailboxes()
+        {
+            LoadEnvironment();
+            string dir = TestDir.Create();
+            string list = Path.Combine(dir, "boxes.txt");
+            File.WriteAllText(list, "b@x.org;a@x.org\nA@x.org, c@x.org\n");
+            string file = Path.Combine(dir, "serverConfig.json");
+            File.WriteAllText(file, @"{ ""serviceInstances"": [ { ""name"": ""main"", ""portOffset"": 1 } ],
+                ""mailboxes"": [ { ""name"": ""Team"", ""archivingRules"": [ { ""folderPath"": ""Inbox/Done"", ""recursive"": true } ] } ] }");
+
+            ServerConfigFile config = ServerConfigFile.FromFile(file);
+
+            Assert.Equal(1, config.ServiceInstances.Single().PortOffset);
+            MailboxDefinition team = config.Mailboxes.Single();
+            Assert.Equal("Inbox/Done", team.ArchivingRules.Single().FolderPath);
+            config.IsDirty = false;
+            team.IsDirty = false;
+            team.ArchivingRules[0].Recursive = false;
+            Assert.True(team.IsDirty);
+            team.TagName = "Tag";
+            Assert.True(config.IsDirty);
+
+            team.MailboxFile = list;
+            team.SourceType = MailboxSourceType.MailboxFile;
+            Assert.Equal(new[] { "a@x.org", "b@x.org", "c@x.org" }, team.Mailboxes.Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+
+            config.Save(file);
+            Assert.Equal("Team", ServerConfigFile.FromFile(file).Mailboxes.Single().Name);
+        }
     }
 }

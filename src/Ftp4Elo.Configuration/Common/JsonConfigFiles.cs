@@ -45,11 +45,13 @@ namespace Belveza.Ftp4Elo.Configuration
     {
         DirtyBindingList<UserCredential> m_userCredentials = null;
         AIEndpointCollection m_aiEndpoints = null;
+        DirtyBindingList<AzureClientSecret> m_azureClientSecrets = null;
 
         public CredentialStoreFile()
         {
             m_userCredentials = new DirtyBindingList<UserCredential>(this);
             m_aiEndpoints = new AIEndpointCollection(this);
+            m_azureClientSecrets = new DirtyBindingList<AzureClientSecret>(this);
         }
 
         public DirtyBindingList<UserCredential> UserCredentials
@@ -62,6 +64,12 @@ namespace Belveza.Ftp4Elo.Configuration
         {
             get { return m_aiEndpoints; }
             set { m_aiEndpoints = value; m_aiEndpoints.Parent = this; }
+        }
+
+        public DirtyBindingList<AzureClientSecret> AzureClientSecrets
+        {
+            get { return m_azureClientSecrets; }
+            set { m_azureClientSecrets = value; m_azureClientSecrets.Parent = this; }
         }
     }
 }

@@ -126,7 +126,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     {
                         m_serverConfig = ServerConfig.FromFile(zis, null);
                     }
-                    else if (entryFileName.ToLower().StartsWith("importrule"))
+                    else if (entryFileName.ToLower().StartsWith("importrule") && entryFileName.ToLower().EndsWith(".xml"))
                     {
                         ImportRulesDefFile rulesDef = ImportRulesDefFile.FromStream(zis);
                         rulesDef.FileName = Path.GetFileName(entryFileName);
