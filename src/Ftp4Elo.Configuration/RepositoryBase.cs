@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Xml.Serialization;
+using Belveza.Runtime.Wrappers.ELOIndexServerBS;
+using Belveza.Runtime.Wrappers.ELOIndexServerBS.Configuration;
 
 namespace Belveza.Ftp4Elo.Configuration
 {
@@ -102,6 +104,14 @@ namespace Belveza.Ftp4Elo.Configuration
 				m_password = string.IsNullOrEmpty(value) || Belveza.Security.Utils.IsEncrypted(value) ? value : Belveza.Security.Utils.EncryptPassword(value);
 				RaisePropertyChanged("Password");
 			}
+		}
+
+		/// <summary>
+		/// Connects to the repository's Indexserver with its user and password.
+		/// </summary>
+		public ELOIXWrapper GetIXWrapper()
+		{
+			return new ELOIXWrapper(new ELOIXConfig { IndexServerURL = EndPointURL, UserName = UserName, Password = Password });
 		}
 
 		public override string ToString()
