@@ -26,7 +26,7 @@ namespace Belveza.Ftp4Elo.Configuration.EditorDataSources
                     if(!(string.IsNullOrEmpty(path)))
                     {
                         if(Directory.Exists(path)) {
-                            data.AddRange(Directory.GetFiles(path).Select(i => Path.GetFileName(i)));
+                            data.AddRange(Directory.GetFiles(path).Select(i => Path.GetFileName(i)).OrderBy(i => i, StringComparer.OrdinalIgnoreCase));
                         }
                     }
                 }
