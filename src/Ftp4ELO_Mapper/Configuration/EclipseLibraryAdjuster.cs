@@ -78,7 +78,7 @@ namespace Belveza.Ftp4Elo.Configuration
             if (string.IsNullOrEmpty(libPath)) { throw new System.ArgumentException("Library path is empty"); }
             if (string.IsNullOrEmpty(eclipseWorkspacePath)) { throw new System.ArgumentException("Eclipse Workspace path is empty"); }
 
-            string prefFile = System.IO.Path.Combine(eclipseWorkspacePath, ".metadata\\.plugins\\org.eclipse.core.runtime\\.settings", eclipsePrefFile);
+            string prefFile = System.IO.Path.Combine(eclipseWorkspacePath, ".metadata", ".plugins", "org.eclipse.core.runtime", ".settings", eclipsePrefFile);
 
             Dictionary<string, EclipseLibrary> libs = new Dictionary<string, EclipseLibrary>(StringComparer.CurrentCultureIgnoreCase);
 
