@@ -53,14 +53,30 @@ namespace Belveza.Security
 
     public static class CertificateTools
     {
-        /// <summary>A self-signed certificate with its private key, valid from now for the given days.</summary>
+        /// <summary>A self-signed certificate with its private key, valid from now for the given days (made with BouncyCastle).</summary>
         public static X509Certificate2 CreateSelfSignedCertificate(string subjectName, int keySize, int validityDays)
         {
-            using (RSA rsa = RSA.Create(keySize))
+            var random = new Org.BouncyCastle.Security.SecureRandom();
+            var keyGenerator = new Org.BouncyCastle.Crypto.Generators.RsaKeyPairGenerator();
+            keyGenerator.Init(new Org.BouncyCastle.Crypto.KeyGenerationParameters(random, keySize));
+            var keys = keyGenerator.GenerateKeyPair();
+
+            var name = new Org.BouncyCastle.Asn1.X509.X509Name("CN=" + subjectName);
+            var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
+            generator.SetSerialNumber(Org.BouncyCastle.Math.BigInteger.ProbablePrime(64, random));
+            generator.SetIssuerDN(name);
+            generator.SetSubjectDN(name);
+            generator.SetNotBefore(DateTime.UtcNow.AddMinutes(-5));
+            generator.SetNotAfter(DateTime.UtcNow.AddDays(validityDays));
+            generator.SetPublicKey(keys.Public);
+            var certificate = generator.Generate(new Org.BouncyCastle.Crypto.Operators.Asn1SignatureFactory("SHA256WithRSA", keys.Private, random));
+
+            var store = new Org.BouncyCastle.Pkcs.Pkcs12StoreBuilder().Build();
+            store.SetKeyEntry(subjectName, new Org.BouncyCastle.Pkcs.AsymmetricKeyEntry(keys.Private), new[] { new Org.BouncyCastle.Pkcs.X509CertificateEntry(certificate) });
+            using (var stream = new System.IO.MemoryStream())
             {
-                var request = new CertificateRequest("CN=" + subjectName, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                using (X509Certificate2 cert = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddMinutes(-5), DateTimeOffset.UtcNow.AddDays(validityDays)))
-                    return new X509Certificate2(cert.Export(X509ContentType.Pfx), (string)null, X509KeyStorageFlags.Exportable);
+                store.Save(stream, new char[0], random);
+                return new X509Certificate2(stream.ToArray(), string.Empty, X509KeyStorageFlags.Exportable);
             }
         }
     }

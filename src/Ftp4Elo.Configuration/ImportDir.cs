@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Xml.Serialization;
+using Belveza.Forms.Attributes;
 
 namespace Belveza.Ftp4Elo.Configuration
 {
@@ -10,6 +11,8 @@ namespace Belveza.Ftp4Elo.Configuration
 	/// </summary>
 	[Serializable()]
 	[XmlRoot("importdir")]
+	[DataAction(Caption = "Copy runner command line", Tooltip = "Copies the java command line that runs this import job once", ActionType = typeof(GetImportDirRunnerCommandLineAction))]
+	[DataAction(Caption = "Run import job", Tooltip = "Runs this import job once in a console", ActionType = typeof(ExecuteImportDirRunnerAction))]
 	public class ImportDir : CloningBase<ImportDir>
 	{
 		protected Guid m_id = Guid.NewGuid();

@@ -18,6 +18,7 @@ namespace Belveza.Ftp4Elo.Configuration
 	[Serializable()]
 	[DataView(Multiselect = true)]
 	[DataAction(Caption = "Install service instance",Tooltip = "Install service instance",ActionType = typeof(ServiceInstallAction))]
+	[DataAction(Caption = "Start service instance", Tooltip = "Start the service instance in a console", ActionType = typeof(StartServiceInstanceAction))]
 	public class ServiceInstance:CloningBase<ServiceInstance> {
 		
 		private string m_guid = System.Guid.NewGuid().ToString();
@@ -114,7 +115,7 @@ namespace Belveza.Ftp4Elo.Configuration
 			string binDir = Path.Combine(Ftp4EloGlobals.HomePath, "bin");
 			string logDir = Path.Combine(Ftp4EloGlobals.HomePath, "logs", name);
 			string tempDir = Path.Combine(Ftp4EloGlobals.HomePath, "temp");
-			string configDir = Path.Combine(Ftp4EloGlobals.HomePath, "res\\conf");
+			string configDir = Path.Combine(Ftp4EloGlobals.HomePath, "res", "conf");
 			string libPath = m_libPath;
 			string jvmPath = RuntimePathResolver.ResolveJvmDll(JdkRuntimePath);
 			if (String.IsNullOrEmpty(libPath))

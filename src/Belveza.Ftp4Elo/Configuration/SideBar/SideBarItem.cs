@@ -12,6 +12,11 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
         Tooltip = "Import DropZone settings from ELO",
         ActionType = typeof(SideBarELOImportAction)
     )]
+    [DataActionAttribute(
+        Caption = "Start side bar",
+        Tooltip = "Start the side bar of this installation",
+        ActionType = typeof(SideBarStartAction)
+    )]
     public class SideBarItem : CloningParentBase
     {
     }
