@@ -61,14 +61,18 @@ namespace Belveza.Azure.Graph
         public string WebUrl { get; set; }
     }
 
-    /// <summary>An application registration of the tenant and the credentials it accepts.</summary>
+    /// <summary>An application registration of the tenant, the credentials it accepts, its permissions and redirect URIs.</summary>
     public class GraphApplication
     {
         public string Id { get; set; }
         public string AppId { get; set; }
         public string DisplayName { get; set; }
+        public string SignInAudience { get; set; } = "AzureADMyOrg";
         public string ClientSecret { get; set; }
         public string CertificateThumbprint { get; set; }
+        /// <summary>Granted permissions as "resourceAppId|permissionId".</summary>
+        public List<string> Permissions { get; set; } = new List<string>();
+        public List<Belveza.Azure.AppRegistration.AzureRedirectUri> RedirectUris { get; set; } = new List<Belveza.Azure.AppRegistration.AzureRedirectUri>();
     }
 
     /// <summary>The tenant file's content.</summary>
@@ -81,6 +85,8 @@ namespace Belveza.Azure.Graph
         public List<GraphSite> Sites { get; set; } = new List<GraphSite>();
         public Dictionary<string, List<string>> MailFolders { get; set; } = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
         public List<GraphApplication> Applications { get; set; } = new List<GraphApplication>();
+        /// <summary>The permissions applications may be granted.</summary>
+        public List<Belveza.Azure.AppRegistration.AzurePermissionInfo> PermissionCatalogue { get; set; } = new List<Belveza.Azure.AppRegistration.AzurePermissionInfo>();
 
         public static GraphTenant Load(string file)
         {
@@ -189,6 +195,145 @@ namespace Belveza.Azure.Graph
                 else if (transitive && FindGroup(member) != null) result.AddRange(GetMembers(member, true).Result);
             }
             return Task.FromResult(result);
+        }
+    }
+}
+
+namespace Belveza.Azure.AppRegistration
+{
+    using Belveza.Azure.Graph;
+    using Microsoft.Identity.Client.Extensibility;
+
+    public enum AzureApplicationAudience
+    {
+        Internal,
+        External
+    }
+
+    public class AzureApplicationInfo
+    {
+        public string Id { get; set; }
+        public string AppId { get; set; }
+        public string DisplayName { get; set; }
+        public string SignInAudience { get; set; }
+    }
+
+    public class AzurePermissionInfo
+    {
+        public bool Enabled { get; set; }
+        public string ResourceAppId { get; set; }
+        public string ResourceName { get; set; }
+        public string PermissionId { get; set; }
+        public string Name { get; set; }
+        /// <summary>"Application" or "Delegated".</summary>
+        public string Kind { get; set; }
+
+        internal string Key { get { return ResourceAppId + "|" + PermissionId; } }
+    }
+
+    public class AzureRedirectUri
+    {
+        public string Platform { get; set; }
+        public string Uri { get; set; }
+    }
+
+    public class AzureApplicationUpdate
+    {
+        public string ObjectId { get; set; }
+        public string DisplayName { get; set; }
+        public AzureApplicationAudience Audience { get; set; }
+        public List<AzurePermissionInfo> Permissions { get; set; } = new List<AzurePermissionInfo>();
+        public List<AzureRedirectUri> RedirectUris { get; set; } = new List<AzureRedirectUri>();
+    }
+
+    public class AzureApplicationSaveResult
+    {
+        public string ObjectId { get; set; }
+        public string ApplicationId { get; set; }
+        public string DisplayName { get; set; }
+        public bool Created { get; set; }
+    }
+
+    /// <summary>Permission names grouped by purpose; Exchange* templates are Exchange permissions, *CSOM SharePoint ones, the others Graph ones.</summary>
+    public static class AzurePermissionTemplates
+    {
+        public static readonly Dictionary<string, string[]> Templates = new Dictionary<string, string[]>
+        {
+            { "Mailboxes", new[] { "Mail.ReadWrite", "MailboxSettings.Read" } },
+            { "Users and groups", new[] { "User.Read.All", "Group.Read.All" } },
+            { "Exchange Web Services", new[] { "full_access_as_app", "EWS.AccessAsUser.All" } },
+            { "SharePoint CSOM", new[] { "Sites.FullControl.All" } }
+        };
+    }
+
+    /// <summary>Reads and writes the application registrations of the tenant file (see GraphHelper.TenantFile).</summary>
+    public class AzureApplicationManager : IDisposable
+    {
+        private readonly GraphTenant m_tenant;
+
+        public AzureApplicationManager(string accessToken)
+        {
+            m_tenant = GraphTenant.Load(GraphHelper.TenantFile);
+        }
+
+        public async Task<List<AzureApplicationInfo>> GetApplicationsAsync()
+        {
+            await Task.Yield();
+            return m_tenant.Applications.Select(a => new AzureApplicationInfo { Id = a.Id, AppId = a.AppId, DisplayName = a.DisplayName, SignInAudience = a.SignInAudience }).ToList();
+        }
+
+        /// <summary>The permission catalogue, enabled where the application is granted them (none for null).</summary>
+        public async Task<List<AzurePermissionInfo>> GetPermissionsAsync(AzureApplicationInfo application)
+        {
+            await Task.Yield();
+            GraphApplication app = application == null ? null : Find(application.Id);
+            return m_tenant.PermissionCatalogue.Select(p => new AzurePermissionInfo
+            {
+                ResourceAppId = p.ResourceAppId, ResourceName = p.ResourceName, PermissionId = p.PermissionId, Name = p.Name, Kind = p.Kind,
+                Enabled = app != null && app.Permissions.Contains(p.Key, StringComparer.OrdinalIgnoreCase)
+            }).ToList();
+        }
+
+        public IEnumerable<AzureRedirectUri> GetRedirectUris(AzureApplicationInfo application)
+        {
+            return Find(application.Id).RedirectUris.Select(r => new AzureRedirectUri { Platform = r.Platform, Uri = r.Uri }).ToList();
+        }
+
+        /// <summary>Creates (no ObjectId) or updates an application and records it in the tenant file.</summary>
+        public async Task<AzureApplicationSaveResult> SaveAsync(AzureApplicationUpdate update)
+        {
+            await Task.Yield();
+            GraphApplication app = update.ObjectId == null ? null : Find(update.ObjectId);
+            bool created = app == null;
+            if (created)
+            {
+                app = new GraphApplication { Id = Guid.NewGuid().ToString(), AppId = Guid.NewGuid().ToString() };
+                m_tenant.Applications.Add(app);
+            }
+            app.DisplayName = update.DisplayName;
+            app.SignInAudience = update.Audience == AzureApplicationAudience.Internal ? "AzureADMyOrg" : "AzureADMultipleOrgs";
+            app.Permissions = update.Permissions.Where(p => p.Enabled).Select(p => p.Key).ToList();
+            app.RedirectUris = update.RedirectUris.Where(r => !string.IsNullOrWhiteSpace(r.Uri)).ToList();
+            m_tenant.Save(GraphHelper.TenantFile);
+            return new AzureApplicationSaveResult { ObjectId = app.Id, ApplicationId = app.AppId, DisplayName = app.DisplayName, Created = created };
+        }
+
+        private GraphApplication Find(string objectId)
+        {
+            return m_tenant.Applications.FirstOrDefault(a => a.Id == objectId) ?? throw new InvalidOperationException("Application " + objectId + " not found.");
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>The WebView2 sign-in window. Entra sign-in is a service and is not rebuilt: no sign-in page can be shown.</summary>
+    public class WebView2CustomWebUi : ICustomWebUi
+    {
+        public Task<Uri> AcquireAuthorizationCodeAsync(Uri authorizationUri, Uri redirectUri, System.Threading.CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException("Interactive Entra sign-in is not available here.");
         }
     }
 }
