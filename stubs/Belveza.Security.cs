@@ -56,6 +56,18 @@ namespace Belveza.Security
         /// <summary>A self-signed certificate with its private key, valid from now for the given days (made with BouncyCastle).</summary>
         public static X509Certificate2 CreateSelfSignedCertificate(string subjectName, int keySize, int validityDays)
         {
+            // Mono cannot read back some RSA keys from a PFX (depending on how their numbers encode): such a key is made anew.
+            while (true)
+            {
+                X509Certificate2 certificate = Create(subjectName, keySize, validityDays);
+                if (certificate.HasPrivateKey && new X509Certificate2(certificate.Export(X509ContentType.Pfx, "check"), "check").HasPrivateKey)
+                    return certificate;
+                certificate.Dispose();
+            }
+        }
+
+        private static X509Certificate2 Create(string subjectName, int keySize, int validityDays)
+        {
             var random = new Org.BouncyCastle.Security.SecureRandom();
             var keyGenerator = new Org.BouncyCastle.Crypto.Generators.RsaKeyPairGenerator();
             keyGenerator.Init(new Org.BouncyCastle.Crypto.KeyGenerationParameters(random, keySize));
