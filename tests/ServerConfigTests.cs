@@ -128,6 +128,10 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
                 Path.Combine(root, "logs", "ftp4elo.log") + "</file></appender></configuration>");
             config.GlobalSettings.LogFilePaths.Add(Path.Combine(root, "extra"));
             Assert.Equal(new[] { Path.Combine(root, "extra"), Path.Combine(root, "logs") }, config.GetLogPaths());
+            File.Delete(Path.Combine(conf, "logback.xml"));
+            Directory.CreateDirectory(Path.Combine(root, "log4j"));
+            File.WriteAllText(Path.Combine(conf, "log4j.properties"), "# file appender\nlog4j.appender.R=org.apache.log4j.RollingFileAppender\nlog4j.appender.R.File=" + Path.Combine(root, "log4j", "server.log") + "\n");
+            Assert.Equal(new[] { Path.Combine(root, "extra"), Path.Combine(root, "log4j") }, config.GetLogPaths());
 
             var rules = new ImportRulesDefFile();
             rules.ImportRules.Add(new ImportRule { ShortName = "Invoice" });
