@@ -61,12 +61,9 @@ namespace Belveza.Forms.Attributes
         protected EditorDataSource(object[] parameters, Type relativeType = null)
         {
             Parameters = parameters ?? new object[0];
-            RelativeType = relativeType;
         }
 
         public object[] Parameters { get; }
-
-        public Type RelativeType { get; }
 
         public abstract IList<object> GetDataObjects();
     }

@@ -58,8 +58,6 @@ namespace Belveza.Parsers.Expressions
             expression.Functions["Concat"] = args => string.Concat(Enumerable.Range(0, args.Count).Select(i => Convert.ToString(args.Evaluate(i), CultureInfo.InvariantCulture)));
             expression.Functions["CreateGUID"] = args => Guid.NewGuid().ToString();
             expression.Functions["Now"] = args => DateTime.Now;
-            expression.Functions["Today"] = args => DateTime.Today;
-            expression.Functions["AddDays"] = args => Convert.ToDateTime(args.Evaluate(0)).AddDays(Convert.ToDouble(args.Evaluate(1)));
             return expression.Evaluate();
         }
 

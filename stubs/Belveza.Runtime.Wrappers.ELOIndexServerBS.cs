@@ -97,7 +97,6 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
     {
         private static readonly Regex NamedGuid = new Regex(@"^(?<name>.*?)\s*(?<guid>\([0-9A-Fa-f-]{36}\))$");
         private readonly string m_root;
-        private readonly Dictionary<string, FindResult> m_searches = new Dictionary<string, FindResult>();
 
         public FolderIndexServer(string root)
         {
@@ -157,14 +156,12 @@ namespace Belveza.Runtime.Wrappers.ELOIndexServerBS
             IEnumerable<string> entries = Children(Resolve(findInfo.findChildren.parentId));
             if (findInfo.findByType != null && findInfo.findByType.typeDocuments)
                 entries = entries.Where(File.Exists);
-            var result = new FindResult { searchId = Guid.NewGuid().ToString(), sords = entries.Take(max).Select(ToSord).ToArray() };
-            m_searches[result.searchId] = result;
-            return result;
+            return new FindResult { searchId = Guid.NewGuid().ToString(), sords = entries.Take(max).Select(ToSord).ToArray() };
         }
 
+        /// <summary>A folder archive keeps no search state: the whole result comes with findFirstSords.</summary>
         public void findClose(string searchId)
         {
-            m_searches.Remove(searchId);
         }
     }
 }
