@@ -1,6 +1,7 @@
 // Stand-in for the maker's library Belveza.Parsers.Expressions (not obtainable).
 // Variables are written {Name}; a dictionary key may be the bare name or the braced form ({Environment.X}).
 // An expression is a function call such as Concat('a', {X}); its evaluation is handed on to NCalc.
+// A variable the dictionary lacks is recorded in MissingItems and evaluates as null.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,6 +16,9 @@ namespace Belveza.Parsers.Expressions
         public ExpressionDictionary() : base(StringComparer.OrdinalIgnoreCase) { }
 
         public List<string> MissingItems { get; } = new List<string>();
+
+        // A later value replaces an earlier one under the same name (a stage value replaces its default).
+        public new void Add(string key, object value) { this[key] = value; }
     }
 
     public class ExpressionParser
@@ -44,11 +48,7 @@ namespace Belveza.Parsers.Expressions
             var parameters = new Dictionary<string, object>();
             string prepared = VariableRegex.Replace(text, m =>
             {
-                if (!TryGet(dict, m, out object value))
-                {
-                    dict?.MissingItems.Add(m.Groups[1].Value);
-                    throw new ArgumentException("Unknown variable " + m.Value);
-                }
+                if (!TryGet(dict, m, out object value)) dict?.MissingItems.Add(m.Groups[1].Value);
                 string name = "p" + parameters.Count;
                 parameters[name] = value;
                 return "[" + name + "]";

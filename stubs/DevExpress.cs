@@ -405,6 +405,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public void UpdateCurrentRow()
         {
             if (Grid?.Table.DataSource != null) Grid.BindingContext?[Grid.Table.DataSource]?.EndCurrentEdit();
+            Grid?.CommitNewItem();
         }
 
         public void DeleteRow(int rowHandle)
@@ -446,6 +447,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 namespace DevExpress.XtraGrid
 {
     using System.Collections.Generic;
+    using System.Linq;
     using System.Windows.Forms;
     using DevExpress.XtraEditors.Repository;
     using DevExpress.XtraGrid.Views.Grid;
@@ -454,11 +456,15 @@ namespace DevExpress.XtraGrid
     public class GridControl : UserControl
     {
         internal readonly DataGridView Table = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false };
+        // The new-item row is a one-row table of its own: Mono's DataGridView loses track of a bound list's rows under its own new-item row.
+        internal readonly DataGridView NewItemRow = new DataGridView { Height = 48, ColumnHeadersVisible = false, AllowUserToAddRows = false, Visible = false };
         private GridView m_mainView;
 
         public GridControl()
         {
             Controls.Add(Table);
+            Controls.Add(NewItemRow);
+            NewItemRow.Leave += (s, e) => CommitNewItem();
             Table.CellValueChanged += (s, e) => m_mainView?.OnCellValueChanged();
             Table.CurrentCellDirtyStateChanged += (s, e) => { if (Table.IsCurrentCellDirty && Table.CurrentCell is DataGridViewCheckBoxCell) Table.CommitEdit(DataGridViewDataErrorContexts.Commit); };
             Table.KeyDown += (s, e) => m_mainView?.OnKeyDown(e);
@@ -494,8 +500,8 @@ namespace DevExpress.XtraGrid
         {
             Table.Columns.Clear();
             Table.ReadOnly = !m_mainView.OptionsBehavior.Editable;
-            // Rows are added through the bound list: Mono's DataGridView fails when a list is reset under its new-item row.
             Table.AllowUserToAddRows = false;
+            NewItemRow.Columns.Clear();
             foreach (var column in m_mainView.Columns)
             {
                 DataGridViewColumn gridColumn;
@@ -512,7 +518,26 @@ namespace DevExpress.XtraGrid
                 gridColumn.Name = column.FieldName;
                 gridColumn.ReadOnly = !column.OptionsColumn.AllowEdit;
                 Table.Columns.Add(gridColumn);
+                NewItemRow.Columns.Add((DataGridViewColumn)gridColumn.Clone());
             }
+            bool newItemRow = m_mainView.OptionsView.NewItemRowPosition != NewItemRowPosition.None && NewItemRow.Columns.Count > 0;
+            NewItemRow.Visible = newItemRow;
+            NewItemRow.Dock = m_mainView.OptionsView.NewItemRowPosition == NewItemRowPosition.Top ? DockStyle.Top : DockStyle.Bottom;
+            if (newItemRow && NewItemRow.Rows.Count == 0) NewItemRow.Rows.Add();
+        }
+
+        /// <summary>Adds the values typed into the new-item row to the bound list as a new item.</summary>
+        internal void CommitNewItem()
+        {
+            NewItemRow.EndEdit();
+            if (NewItemRow.Rows.Count == 0 || !(Table.DataSource is System.Collections.IList list) || NewItemRow.Rows[0].Cells.Cast<DataGridViewCell>().All(c => c.Value == null)) return;
+            object item = System.Activator.CreateInstance(ItemType());
+            foreach (DataGridViewCell cell in NewItemRow.Rows[0].Cells)
+            {
+                ItemType().GetProperty(cell.OwningColumn.DataPropertyName)?.SetValue(item, cell.Value);
+                cell.Value = null;
+            }
+            list.Add(item);
         }
     }
 }

@@ -208,7 +208,11 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
                 Pump(() => permissions.All(p => !p.Enabled) && redirects.All(r => r.Uri == null), "select");
 
                 permissions[1].Enabled = true;
-                redirects.Add(new AzureRedirectUri { Platform = "Web", Uri = "http://localhost/b" });
+                DataGridView newRedirect = Find<DataGridView>(Find<GridControl>(control).Single(g => g.DataSource == redirects)).Single(t => t.DataSource == null);
+                newRedirect.CurrentCell = newRedirect.Rows[0].Cells["Uri"];
+                newRedirect.BeginEdit(true);
+                newRedirect.EditingControl.Text = "http://localhost/b";
+                newRedirect.EndEdit();
                 Find<SimpleButton>(control).Single(b => b.Text.StartsWith("Create")).PerformClick();
                 Pump(() => GraphTenant.Load(GraphHelper.TenantFile).Applications.Single(a => a.Id == "o2").Permissions.Count == 1, "save " + string.Join(" | ", shown) + " " + string.Join(",", permissions.Select(p => p.Enabled)));
 

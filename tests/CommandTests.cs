@@ -71,11 +71,18 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
         }
 
         [Fact]
-        public void ServiceInstallWritesTheTomcatServiceAndTheLogConfiguration()
+        public void ServiceInstallWritesTheTomcatServiceAndTheLogConfigurationOrShowsTheError()
         {
             PrepareHome(out string lib, out string jdk);
             string home = Ftp4EloGlobals.HomePath;
             string name = "inst" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var shown = new System.Collections.Generic.List<string>();
+            var closer = new System.Windows.Forms.Timer { Interval = 100 };
+            closer.Tick += (s, e) => { foreach (Form form in Application.OpenForms.Cast<Form>().ToArray()) { shown.Add(form.Text); form.Close(); } };
+            closer.Start();
+            new ServiceInstallAction().Execute(ServiceInstance.FromArgs(new[] { "--name", name, "--jdkruntimepath", Path.Combine(jdk, "missing") }));
+            closer.Stop();
+            Assert.Equal(new[] { "Cannot install service instance" }, shown);
             ServiceInstance instance = ServiceInstance.FromArgs(new[] { "--name", name, "--jdkruntimepath", jdk, "--max", "800" });
 
             new ServiceInstallAction().Execute(instance);

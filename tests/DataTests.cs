@@ -118,6 +118,15 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
                 Assert.Equal("xml", service.Requests.Single().QueryString["sap_type"]);
             }
 
+            settings.Parameters.GetParameter("sap_truncate_leading_zeros").Value = "MATNR";
+            using (var service = new DataService(200, "text/xml", "<RESULT><OUTPUT><DocumentIndexField><MATNR>000000000000004711</MATNR><POS>0010</POS></DocumentIndexField></OUTPUT></RESULT>"))
+            {
+                DataServiceResult result = new DataServiceClient(null, null, settings) { BaseURL = service.Url }.QueryDataService(meta);
+
+                Assert.Equal("4711", result.Keys["{DocumentIndexField.MATNR}"]);
+                Assert.Equal("0010", result.Keys["{DocumentIndexField.POS}"]);
+            }
+
             using (var service = new DataService(500, "text/plain", "boom"))
             {
                 var error = Assert.Throws<WebException>(() => new DataServiceClient(null, null, settings) { BaseURL = service.Url }.QueryDataService(meta));
@@ -130,9 +139,9 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
         public void PreviewPicksTheFirstCompleteParameterSet()
         {
             var settings = new DataServiceSettings();
-            settings.Parameters.Add(new Parameter { Name = "order", Value = "", ParameterSetName = "A", Required = true });
+            settings.Parameters.Add(new Parameter { Name = "order", Value = "Concat({ORDERNO})", ParameterSetName = "A", Required = true });
             settings.Parameters.Add(new Parameter { Name = "id", Value = "Concat({INVNO})", ParameterSetName = "B", Required = true });
-            var client = new DataServiceClient(null, null, settings) { BaseURL = "http://127.0.0.1/" };
+            var client = new DataServiceClient(null, null, settings) { BaseURL = "http://localhost/" };
 
             var set = client.PreviewParameterSet(new Dictionary<string, string> { { "INVNO", "4711" } });
 

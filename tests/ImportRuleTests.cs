@@ -21,9 +21,10 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             rule.Variables.Add(new Variable { Name = "Year", Value = "2024" });
             rule.ValidityChecks.Add(new ValidityCheck { Type = ValidityCheckType.Integer, Min = "1", Max = "9" });
             var structure = new Structure();
-            structure.Add(new Element { Value = "Invoices", MustExist = true });
+            structure.Add(new Element { Value = "Invoices", MustExist = true, MaskId = "FolderMask1", Condition = "{Year} > 2000" });
             structure.Add(new Element { Value = "2024" });
             rule.Structures.Add(structure);
+            rule.Structures.FillStructureTree(rule.StructureTree);
             var bag = new SimulationPropertyBag { Name = "Sample" };
             bag.Properties.Set("INVNO", "4711");
             rule.SimulationPropertyBags.Add(bag);
@@ -49,6 +50,9 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.Equal("9", actual.ValidityChecks.Single().Max);
             Assert.Equal(new[] { "Invoices", "2024" }, actual.Structures.Single().Select(e => e.Value));
             Assert.True(actual.Structures.Single()[0].MustExist);
+            Assert.Equal("FolderMask1", actual.Structures.Single()[0].MaskId);
+            Assert.Equal("{Year} > 2000", actual.Structures.Single()[0].Condition);
+            Assert.Equal("2024", actual.StructureTree.Single().Children.Single().Value);
             Assert.Equal("4711", actual.SimulationPropertyBags.Single().Properties.Single().Value);
             Assert.Equal("CustomerNo", actual.BusinessObjects.Single().Properties.Single().Name);
             Assert.Equal("{CUSTNO}", actual.BusinessObjectMappings.Single().PropertyMappings.Single().ImportMapping);
@@ -237,6 +241,8 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
                 Assert.Equal("{}", store.JsonFiles["sideBar.json"]);
                 ConfigLookupResult found = store.Lookup("customer").Single();
                 Assert.Equal("Customer", found.BusinessObject.Name);
+                Assert.Equal("Invoices", found.ImportDir.Alias);
+                Assert.Null(store.Lookup("customer", "Mail").Single().ImportDir);
                 Assert.Single(store.Lookup());
             }
         }

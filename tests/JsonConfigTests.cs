@@ -18,6 +18,7 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
                 { ""name"": ""Base"", ""value"": ""C:/data"", ""rank"": 1 },
                 { ""name"": ""Path"", ""value"": ""Concat({Environment.Base}, '/in')"", ""rank"": 2 },
                 { ""name"": ""Url.PROD"", ""value"": ""https://prod"", ""rank"": 3 },
+                { ""name"": ""Url"", ""value"": ""https://default"", ""rank"": 3 },
                 { ""name"": ""Needed"", ""value"": """", ""required"": true, ""rank"": 4 },
                 { ""name"": ""Db.Password"", ""value"": ""pw"", ""rank"": 5 } ] }");
             Ftp4EloGlobals.StageName = null;

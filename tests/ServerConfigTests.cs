@@ -112,6 +112,8 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             ImportDir copy = config.ImportDirectories.GetByAliasName("Copy");
             Assert.Equal(Path.Combine(root, "Copy"), copy.Path);
             Assert.Same(copy, copy.Actions[0].Parent.Parent);
+            config.Save();
+            Assert.Equal(3, Directory.GetFiles(Path.Combine(conf, "ImportJobs")).Length);
 
             config.EnsurePaths();
             Assert.True(Directory.Exists(Path.Combine(root, "Copy")));
@@ -153,6 +155,10 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.Contains("/backupdir \"C:\\backup dir\"", line);
             Assert.DoesNotContain("/parent", line);
             Assert.DoesNotContain("/filters", line);
+
+            string stamp = invoices.Actions[2].GetCommandLineParameters();
+            Assert.Contains("/caption \"Invoice stamp\" /overwrite true", stamp);
+            Assert.DoesNotContain("GenericPropertyObject", stamp);
         }
 
         [Fact]

@@ -64,6 +64,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     d.Load(strm);
 
                     writer.WriteStartElement("element");
+                    foreach (XmlAttribute attr in d.DocumentElement.Attributes) if (attr.Prefix != "xmlns") attr.WriteTo(writer);
                     d.SelectSingleNode("element").WriteContentTo(writer);
                     writer.WriteEndElement();
                 }

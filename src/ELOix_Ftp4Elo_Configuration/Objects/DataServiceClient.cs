@@ -275,7 +275,7 @@ namespace Belveza.Ftp4Elo.Configuration
                         if (truncateLeadingZeros || (truncateLeadingZeroFields != null && truncateLeadingZeroFields.Count > 0))
                         {
                             isTruncated = 
-                                truncateLeadingZeroFields.ContainsKey(childNode.Name) ||
+                                truncateLeadingZeroFields.ContainsKey(parentElement.Name) ||
                                 truncateLeadingZeros;
                             if (ExpressionUtils.IsNumeric(value))
                             {

@@ -223,6 +223,7 @@ namespace Belveza.Ftp4Elo.Configuration
         }
 
 		[XmlIgnore]
+		[Newtonsoft.Json.JsonIgnore]
 		public ElementCollection Parent
 		{
 			get

@@ -67,6 +67,18 @@ namespace Belveza.Ftp4Elo.Configuration
                 try
                 {
                     object value = pi.GetValue(this);
+                    if (value is GenericPropertyObject)
+                    {
+                        GenericPropertyObject genericValues = (GenericPropertyObject)value;
+                        foreach (string name in genericValues.GetDynamicMemberNames())
+                        {
+                            object member = genericValues.GetMember(name);
+                            if (member is bool && asString) member = (bool)member ? "true" : "false";
+                            else if (member != null && asString) member = System.Convert.ToString(member, invCulture);
+                            if (member != null) retVal[name] = member;
+                        }
+                        continue;
+                    }
                     if (value != null)
                     {
                         if (asString)

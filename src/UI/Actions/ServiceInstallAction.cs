@@ -1,4 +1,7 @@
+using System;
+using System.Windows.Forms;
 using Belveza.Forms.Attributes;
+using DevExpress.XtraEditors;
 
 namespace Belveza.Ftp4Elo.Configuration
 {
@@ -10,8 +13,15 @@ namespace Belveza.Ftp4Elo.Configuration
 		public void Execute(object dataContext = null)
 		{
 			ServiceInstance instance = dataContext as ServiceInstance;
-			if (instance != null)
-				instance.Install();
+			try
+			{
+				if (instance != null)
+					instance.Install();
+			}
+			catch (Exception ex)
+			{
+				XtraMessageBox.Show(ex.Message, "Cannot install service instance", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 		}
 	}
 }

@@ -6,7 +6,8 @@ namespace Belveza.Ftp4Elo.Configuration.Security
 {
     /// <summary>
     /// An Azure (Entra) application credential of the credential store: a client secret or a PFX certificate.
-    /// Secrets are stored encrypted.
+    /// The client secret and PFX password are held encrypted in memory; the getters decrypt them,
+    /// so credentials.json holds them in clear text.
     /// </summary>
     [System.Serializable]
     [DataAction(ActionType = typeof(AzureClientSecretValidationAction), Caption = "Validate", Tooltip = "Validates the application's credentials against the tenant")]

@@ -3,7 +3,8 @@ using Belveza.Forms.Attributes;
 namespace Belveza.Ftp4Elo.Configuration.Security
 {
     /// <summary>
-    /// A user name and password, e.g. for HTTP Basic authentication. The password is stored encrypted.
+    /// A user name and password, e.g. for HTTP Basic authentication. The password is held encrypted in memory;
+    /// the getter decrypts it, so credentials.json holds it in clear text.
     /// </summary>
     [System.Serializable]
     public class UserCredential : CloningBase<UserCredential>

@@ -634,6 +634,7 @@ namespace Belveza.Ftp4Elo.Configuration
                 {
                     ImportDir newDir = src.Clone() as ImportDir;
                     newDir.Alias = dstName;
+                    newDir.Id = Guid.NewGuid();
                     ImportDirectories.Add(newDir);
                     if (changePath)
                     {

@@ -209,7 +209,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     bool hasMatch = true;
                     if (!string.IsNullOrEmpty(importJobAlias))
                     {
-                       
+                        hasMatch = string.Compare(dir.Alias, importJobAlias, true) == 0;
 
                     }
 
@@ -219,7 +219,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     {
                         if (!string.IsNullOrEmpty(xmlAction.ImportRulesFile))
                         {
-                           
+                            if (string.Compare(Path.GetFileName(xmlAction.ImportRulesFile), Path.GetFileName(resElem.RuleFile.FileName), true) == 0) resElem.ImportDir = dir;
                         }
                     }
                 }
