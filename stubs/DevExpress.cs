@@ -531,10 +531,11 @@ namespace DevExpress.XtraGrid
         {
             NewItemRow.EndEdit();
             if (NewItemRow.Rows.Count == 0 || !(Table.DataSource is System.Collections.IList list) || NewItemRow.Rows[0].Cells.Cast<DataGridViewCell>().All(c => c.Value == null)) return;
-            object item = System.Activator.CreateInstance(ItemType());
+            System.Type type = ItemType();
+            object item = System.Activator.CreateInstance(type);
             foreach (DataGridViewCell cell in NewItemRow.Rows[0].Cells)
             {
-                ItemType().GetProperty(cell.OwningColumn.DataPropertyName)?.SetValue(item, cell.Value);
+                type.GetProperty(cell.OwningColumn.DataPropertyName)?.SetValue(item, cell.Value);
                 cell.Value = null;
             }
             list.Add(item);
