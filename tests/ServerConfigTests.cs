@@ -48,6 +48,7 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.Equal("TEST", config.StagingEnvironments.Single().Name);
             Assert.Equal("cleanup", config.ScheduledTasks.Single().Name);
             Assert.Equal(2222, config.SFTPServerSettings.Port);
+            Assert.Equal(2222, new[] { config.SFTPServerSettings }.ConvertToDataTable().Rows[0]["Port"]);
             Assert.Equal(8040, config.HttpServer.Port);
             Assert.False(config.IsDirty);
         }
@@ -75,9 +76,15 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             string conf = TestDir.CopySample();
             string file = Path.Combine(conf, "server.xml");
             ServerConfig config = ServerConfig.FromFile(file);
+            config.KeystorePassword = "keystore-pass";
+            config.SFTPServerSettings.MasterPassword = "master-pass";
+            ((CmisRepository)config.Repositories.Last()).Password = "cmis-pass";
             string before = SaveCopyText(config);
             config.AutoBackup = true;
             config.Save();
+            string saved = File.ReadAllText(file);
+            foreach (string secret in new[] { "keystore-pass", "master-pass", "cmis-pass", "elo-pass", "sap-pass", "ngx-token", "backup-pass" })
+                Assert.DoesNotContain(secret, saved);
 
             Assert.Single(Directory.GetFiles(Path.Combine(conf, "Backup"), "server-*.xml"));
             foreach (ImportDir dir in config.ImportDirectories)
@@ -91,6 +98,10 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             ServerConfig reloaded = ServerConfig.FromFile(file);
             Assert.Equal(before, SaveCopyText(reloaded));
             Assert.Equal("sap-pass", ((SAPRepository)reloaded.Repositories.GetById("sap-1")).Password);
+            Assert.Equal("master-pass", reloaded.SFTPServerSettings.MasterPassword);
+            Assert.Equal("cmis-pass", ((CmisRepository)reloaded.Repositories.Last()).Password);
+            Assert.Same(reloaded, reloaded.SFTPServerSettings.ParentConfig);
+            Assert.Same(reloaded, ((IAssociatedServerConfig)reloaded.ImportDirectories[0].Actions).GetServerConfig());
         }
 
         private static ImportDir LoadJob(string file)
@@ -118,6 +129,9 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             config.EnsurePaths();
             Assert.True(Directory.Exists(Path.Combine(root, "Copy")));
 
+            int changes = 0;
+            config.IsDirtyChanged += (s, e) => changes++;
+            config.Repositories[0].IsDirtyChanged += (s, e) => changes++;
             ServerConfig clone = config.Clone();
             Assert.Equal(SaveCopyText(config), SaveCopyText(clone));
 

@@ -45,7 +45,7 @@ namespace Belveza.Ftp4Elo.Configuration
 		}
 
 		private string m_masterPassword = null;
-		[System.Xml.Serialization.XmlElement("masterpassword")]
+		[System.Xml.Serialization.XmlIgnore]
 		public string MasterPassword
 		{
 			set 
@@ -68,6 +68,14 @@ namespace Belveza.Ftp4Elo.Configuration
 			}
 		}
 
+		[System.Xml.Serialization.XmlElement("masterpassword"), Browsable(false)]
+		public string MasterPasswordEncrypted
+		{
+			get { return m_masterPassword; }
+			set { MasterPassword = value; }
+		}
+
+		[field: System.NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 
 

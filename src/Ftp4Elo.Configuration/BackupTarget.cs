@@ -72,11 +72,11 @@ namespace Belveza.Ftp4Elo.Configuration
 			set
 			{
 				m_serverURL = value;
-				RaisePropertyChanged("HostName");
+				RaisePropertyChanged("ServerURL");
 			}
 		}
 
-		[XmlElement("password")]
+		[XmlIgnore]
 		public string Password
 		{
 			get
@@ -93,7 +93,14 @@ namespace Belveza.Ftp4Elo.Configuration
 			}
 		}
 
-        [XmlElement("privatekeypassphrase")]
+		[XmlElement("password"), System.ComponentModel.Browsable(false)]
+		public string PasswordEncrypted
+		{
+			get { return m_password; }
+			set { Password = value; }
+		}
+
+        [XmlIgnore]
         public string PrivateKeyPassphrase
         {
             get
@@ -115,6 +122,13 @@ namespace Belveza.Ftp4Elo.Configuration
                     else m_privateKeyPassphrase = value;
                 }
             }
+        }
+
+        [XmlElement("privatekeypassphrase"), System.ComponentModel.Browsable(false)]
+        public string PrivateKeyPassphraseEncrypted
+        {
+            get { return m_privateKeyPassphrase; }
+            set { PrivateKeyPassphrase = value; }
         }
         
 		[XmlElement("username")]

@@ -114,7 +114,7 @@ namespace Belveza.Ftp4Elo.Configuration
 			{
 				if (stm != null)
 				{
-					retVal = (Bitmap)Image.FromStream(stm);
+					using (Image image = Image.FromStream(stm)) retVal = new Bitmap(image);
 				}
 			}
 			return retVal;
@@ -129,7 +129,7 @@ namespace Belveza.Ftp4Elo.Configuration
 			{
 				if (stm != null)
 				{
-					retVal = (Bitmap)Image.FromStream(stm);
+					using (Image image = Image.FromStream(stm)) retVal = new Bitmap(image);
 				}
 			}
 			return retVal;

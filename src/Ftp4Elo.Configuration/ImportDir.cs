@@ -13,7 +13,7 @@ namespace Belveza.Ftp4Elo.Configuration
 	[XmlRoot("importdir")]
 	[DataAction(Caption = "Copy runner command line", Tooltip = "Copies the java command line that runs this import job once", ActionType = typeof(GetImportDirRunnerCommandLineAction))]
 	[DataAction(Caption = "Run import job", Tooltip = "Runs this import job once in a console", ActionType = typeof(ExecuteImportDirRunnerAction))]
-	public class ImportDir : CloningBase<ImportDir>
+	public class ImportDir : CloningBase<ImportDir>, IAssociatedServerConfig
 	{
 		protected Guid m_id = Guid.NewGuid();
 		protected string m_alias = string.Empty;
@@ -22,6 +22,8 @@ namespace Belveza.Ftp4Elo.Configuration
 		protected string m_instanceName = null;
 		protected string m_sapRepositoryID = null;
 		protected ActionCollection m_actions = new ActionCollection();
+		[NonSerialized]
+		internal ImportDirCollection m_parentCollection = null;
 
 		public ImportDir()
 		{
@@ -101,6 +103,11 @@ namespace Belveza.Ftp4Elo.Configuration
 		{
 			return m_alias;
 		}
+
+		ServerConfig IAssociatedServerConfig.GetServerConfig()
+		{
+			return m_parentCollection?.ParentConfig;
+		}
 	}
 
 	[Serializable()]
@@ -113,6 +120,12 @@ namespace Belveza.Ftp4Elo.Configuration
 		{
 			get { return m_parentConfig; }
 			set { m_parentConfig = value; }
+		}
+
+		protected override void InsertItem(int index, ImportDir item)
+		{
+			base.InsertItem(index, item);
+			item.m_parentCollection = this;
 		}
 
 		public ImportDir GetByAliasName(string alias)

@@ -15,6 +15,7 @@ namespace Belveza.Ftp4Elo.Configuration {
 		[NonSerialized]
 		private LPRPortSettingsCollection m_parent = null;
 
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		public LPRPortSettings() {

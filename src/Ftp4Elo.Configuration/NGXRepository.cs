@@ -19,7 +19,7 @@ namespace Belveza.Ftp4Elo.Configuration {
 			get { return m_endpointUrl; }
 		}
 
-		[XmlElement("token")]
+		[XmlIgnore]
 		public string Token {
 			set {
 				if (Belveza.Security.Utils.IsEncrypted(value))
@@ -33,6 +33,12 @@ namespace Belveza.Ftp4Elo.Configuration {
 					return(Belveza.Security.Utils.DecryptPassword(m_token));
 				return(m_token);
 			}
+		}
+
+		[XmlElement("token"), System.ComponentModel.Browsable(false)]
+		public string TokenEncrypted {
+			get { return m_token; }
+			set { Token = value; }
 		}
 	}
 }

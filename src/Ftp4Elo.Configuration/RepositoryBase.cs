@@ -95,7 +95,7 @@ namespace Belveza.Ftp4Elo.Configuration
 			set { m_endPointURL = value; RaisePropertyChanged("EndPointURL"); }
 		}
 
-		[XmlElement("password")]
+		[XmlIgnore]
 		public string Password
 		{
 			get { return Belveza.Security.Utils.IsEncrypted(m_password) ? Belveza.Security.Utils.DecryptPassword(m_password) : m_password; }
@@ -104,6 +104,13 @@ namespace Belveza.Ftp4Elo.Configuration
 				m_password = string.IsNullOrEmpty(value) || Belveza.Security.Utils.IsEncrypted(value) ? value : Belveza.Security.Utils.EncryptPassword(value);
 				RaisePropertyChanged("Password");
 			}
+		}
+
+		[XmlElement("password"), Browsable(false)]
+		public string PasswordEncrypted
+		{
+			get { return m_password; }
+			set { Password = value; }
 		}
 
 		/// <summary>

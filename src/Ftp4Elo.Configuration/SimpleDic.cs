@@ -14,7 +14,7 @@ namespace Belveza.Ftp4Elo.Configuration
 			{
 				SimpleDicEntry entry = this.getEntry(key);
 				if (entry == null)
-					this.Items.Add(new SimpleDicEntry(key, value));
+					this.Add(new SimpleDicEntry(key, value));
 				else
 					entry.Value = value;
 			}

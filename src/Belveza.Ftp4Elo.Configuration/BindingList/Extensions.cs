@@ -23,7 +23,7 @@ namespace Belveza.Ftp4Elo.Configuration
                 {
                     if (!table.Columns.Contains(info.Name))
                     {
-                        table.Columns.Add(info.Name, info.PropertyType);
+                        table.Columns.Add(info.Name, Nullable.GetUnderlyingType(info.PropertyType) ?? info.PropertyType);
                     }
                     try
                     {

@@ -8,6 +8,7 @@ namespace Belveza.Ftp4Elo.Configuration
 	public class Element : ICloneable, System.ComponentModel.INotifyPropertyChanged
     {
 
+        [field: NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         Guid? m_businessObjectMappingID = null;

@@ -69,6 +69,7 @@ namespace Belveza.Ftp4Elo.Configuration
 			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
 		}
 
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 	}
 
@@ -110,6 +111,7 @@ namespace Belveza.Ftp4Elo.Configuration
 		public string DisplayName { get { return string.IsNullOrWhiteSpace(Host) ? Id : $"{Host}:{Port} ({Protocol})"; } }
 		public override string ToString() => DisplayName;
 		private void Changed(string name) { PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name)); }
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 	}
 
@@ -196,6 +198,7 @@ namespace Belveza.Ftp4Elo.Configuration
 			ParentConfig?.SetDirty();
 		}
 
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 	}
 }

@@ -62,7 +62,7 @@ namespace Belveza.Ftp4Elo.Configuration
                                 {
                                     subDoc.Save(stm);
                                     stm.Position = 0;
-                                    XmlSerializer serializer = new XmlSerializer((Type)type, new XmlRootAttribute("action"));
+                                    XmlSerializer serializer = getSerializer((Type)type);
                                     Action act = (Action)serializer.Deserialize(stm);
                                     Add(act);
                                 }
@@ -95,7 +95,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     }
                     else
                     {
-					    XmlSerializer serializer = new XmlSerializer(action.GetType(), new XmlRootAttribute("action"));
+					    XmlSerializer serializer = getSerializer(action.GetType());
 					    serializer.Serialize(stm, action);
 					    stm.Position = 0;
 					    XmlDocument doc = new XmlDocument();
@@ -108,12 +108,25 @@ namespace Belveza.Ftp4Elo.Configuration
 			}
 		}
 
+		// serializers built with a root attribute are not cached by the framework
+		private static readonly Dictionary<Type, XmlSerializer> m_serializers = new Dictionary<Type, XmlSerializer>();
+
+		private static XmlSerializer getSerializer(Type type)
+		{
+			lock (m_serializers)
+			{
+				if (!m_serializers.TryGetValue(type, out XmlSerializer serializer))
+					m_serializers[type] = serializer = new XmlSerializer(type, new XmlRootAttribute("action"));
+				return serializer;
+			}
+		}
+
 		#region IAssociatedServerConfig Member
 
 		ServerConfig IAssociatedServerConfig.GetServerConfig()
 		{
 			ServerConfig retval = null;
-			if (m_parent != null) return null;
+			if (m_parent != null) return ((IAssociatedServerConfig)m_parent).GetServerConfig();
 			return retval;
 		}
 

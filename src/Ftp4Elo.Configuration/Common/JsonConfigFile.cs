@@ -11,6 +11,7 @@ namespace Belveza.Ftp4Elo.Configuration
         private string m_fileName = null;
         private bool m_isDirty = false;
 
+        [field: NonSerialized]
         public event EventHandler IsDirtyChanged;
 
         protected virtual void OnDirtyChanged()
@@ -86,8 +87,8 @@ namespace Belveza.Ftp4Elo.Configuration
                 var settings = JsonHelper.GetSettings();
                 string json = JsonConvert.SerializeObject(this, settings);
                 writer.Write(json);
-                IsDirty = false;
             }
+            IsDirty = false;
         }
 
         public override string ToString()

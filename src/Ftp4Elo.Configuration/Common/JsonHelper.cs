@@ -19,6 +19,8 @@ namespace Belveza.Ftp4Elo.Configuration
             settings.DateFormatString = "yyyyMMddHHmmss";
             if (includeNullValues)
                 settings.NullValueHandling = NullValueHandling.Include;
+            else
+                settings.NullValueHandling = NullValueHandling.Ignore;
             if (formatted)
                 settings.Formatting = Newtonsoft.Json.Formatting.Indented;
             settings.ContractResolver = contractResolver;

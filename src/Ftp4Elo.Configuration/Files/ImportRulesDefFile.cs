@@ -23,6 +23,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
 		private ImportRuleCollection m_importRules = null;
 
+		[field: NonSerialized]
 		public event EventHandler IsDirtyChanged;
 
 		private bool m_isDirty = false;
@@ -235,6 +236,7 @@ namespace Belveza.Ftp4Elo.Configuration
 		}
 		#region INotifyPropertyChanged Member
 
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		#endregion

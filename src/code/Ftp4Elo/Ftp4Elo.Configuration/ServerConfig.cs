@@ -301,6 +301,7 @@ namespace Belveza.Ftp4Elo.Configuration
         public string GlobalFileIgnoreList
         {
             get { return m_globalFileIgnoreList; }
+            set { m_globalFileIgnoreList = value; SetDirty(); }
         }
 
 
@@ -352,11 +353,18 @@ namespace Belveza.Ftp4Elo.Configuration
             set { m_keystoreFile = value; SetDirty(); }
         }
 
-        [XmlElement("keystorepassword")]
+        [XmlIgnore]
         public string KeystorePassword
         {
             get { string retVal = string.Empty; if (Belveza.Security.Utils.IsEncrypted(m_keystorePassword)) retVal = Belveza.Security.Utils.DecryptPassword(m_keystorePassword); else retVal = m_keystorePassword; return retVal; }
             set { if (!Belveza.Security.Utils.IsEncrypted(value)) m_keystorePassword = Belveza.Security.Utils.EncryptPassword(value); else m_keystorePassword = value; SetDirty(); }
+        }
+
+        [XmlElement("keystorepassword"), System.ComponentModel.Browsable(false)]
+        public string KeystorePasswordEncrypted
+        {
+            get { return m_keystorePassword; }
+            set { KeystorePassword = value; }
         }
 
         public GlobalSettings GlobalSettings
@@ -417,7 +425,7 @@ namespace Belveza.Ftp4Elo.Configuration
         public SFTPServerSettings SFTPServerSettings
         {
             get { return m_sftpServer; }
-            set { m_sftpServer = value; SetDirty(); }
+            set { m_sftpServer = value; m_sftpServer.ParentConfig = this; SetDirty(); }
         }
 
         [XmlArray("servicepools")]
@@ -468,6 +476,7 @@ namespace Belveza.Ftp4Elo.Configuration
         #endregion
         #region Events
 
+        [field: NonSerialized]
         public event EventHandler IsDirtyChanged;
 
         #endregion

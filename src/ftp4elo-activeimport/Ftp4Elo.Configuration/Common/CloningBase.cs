@@ -80,6 +80,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
         [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
+        [field: NonSerialized]
         public event EventHandler IsDirtyChanged;
 
         protected virtual void OnPropertyChanged(string propName)

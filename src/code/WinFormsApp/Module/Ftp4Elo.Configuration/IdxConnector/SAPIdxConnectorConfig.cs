@@ -50,13 +50,13 @@ namespace Belveza.Ftp4Elo.Configuration.IdxConnector
         public bool? IndexDownload
         {
             get { return m_propsFile.IndexDownload != null ? Convert.ToBoolean(m_propsFile.IndexDownload) : (bool?)null; }
-            set { m_propsFile.IndexDownload = Convert.ToString(value, m_cultureInfo); }
+            set { m_propsFile.IndexDownload = value.HasValue ? Convert.ToString(value.Value, m_cultureInfo) : null; }
         }
 
         public bool? BarcodeUpload
         {
             get { return m_propsFile.BarcodeUpload != null ? Convert.ToBoolean(m_propsFile.BarcodeUpload) : (bool?)null; }
-            set { m_propsFile.BarcodeUpload = Convert.ToString(value, m_cultureInfo); }
+            set { m_propsFile.BarcodeUpload = value.HasValue ? Convert.ToString(value.Value, m_cultureInfo) : null; }
         }
 
         public string ELOPassword

@@ -124,7 +124,7 @@ namespace Belveza.Ftp4Elo.Configuration
         /// <summary>
         /// Password for HTTP Authentication
         /// </summary>
-        [XmlElement("httppassword")]
+        [XmlIgnore]
         public string HTTPPassword
         {
             get
@@ -139,6 +139,13 @@ namespace Belveza.Ftp4Elo.Configuration
                 if (!Belveza.Security.Utils.IsEncrypted(value)) m_httpPassword = Belveza.Security.Utils.EncryptPassword(value);
                 else m_httpPassword = value;
             }
+        }
+
+        [XmlElement("httppassword"), System.ComponentModel.Browsable(false)]
+        public string HTTPPasswordEncrypted
+        {
+            get { return m_httpPassword; }
+            set { HTTPPassword = value; }
         }
 
         /// <summary>
@@ -196,7 +203,7 @@ namespace Belveza.Ftp4Elo.Configuration
 		/// <summary>
         /// SAP Password to connect with
         /// </summary>
-        [XmlElement("password")]
+        [XmlIgnore]
 		public string Password
 		{
 			get
@@ -212,6 +219,13 @@ namespace Belveza.Ftp4Elo.Configuration
                 else m_password = value;
                 RaisePropertyChanged("Password");
 			}
+		}
+
+        [XmlElement("password"), System.ComponentModel.Browsable(false)]
+		public string PasswordEncrypted
+		{
+			get { return m_password; }
+			set { Password = value; }
 		}
 
 		/// <summary>
