@@ -36,6 +36,7 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             var regex = new ValidityCheck { Type = ValidityCheckType.RegEx, Formats = new[] { @"^\d{5}$" } };
             Assert.True(regex.PerformCheck("12345").Success);
             Assert.Contains("Regex match failed", regex.PerformCheck("1234").ErrorList);
+            Assert.Equal(new[] { "Regex match failed" }, new ValidityCheck().PerformCheck("x").ErrorList);
         }
 
         [Fact]

@@ -53,6 +53,7 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.Equal("FolderMask1", actual.Structures.Single()[0].MaskId);
             Assert.Equal("{Year} > 2000", actual.Structures.Single()[0].Condition);
             Assert.Equal("2024", actual.StructureTree.Single().Children.Single().Value);
+            Assert.Equal("FolderMask1", actual.StructureTree.Single().MaskId);
             Assert.Equal("4711", actual.SimulationPropertyBags.Single().Properties.Single().Value);
             Assert.Equal("CustomerNo", actual.BusinessObjects.Single().Properties.Single().Name);
             Assert.Equal("{CUSTNO}", actual.BusinessObjectMappings.Single().PropertyMappings.Single().ImportMapping);
@@ -67,16 +68,20 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
         {
             string dir = TestDir.Create();
             ImportRulesDefFile rules = BuildRules();
+            rules.ImportRules.Add(new ImportRule { ShortName = "Empty", Structures = { new Structure() } });
             string xml = Path.Combine(dir, "ImportRule-invoices.xml");
             rules.Save(xml);
 
             ImportRulesDefFile loaded = ImportRulesDefFile.FromDir(dir).Single();
             AssertSameRule(rules.ImportRules[0], loaded.ImportRules[0]);
             Assert.Equal(rules.Guid, loaded.Guid);
+            Assert.Empty(loaded.ImportRules[1].Structures.Single());
 
             string json = Path.Combine(dir, "rules.json");
             loaded.Save(json);
             Assert.Contains("\"ShortName\":\"Invoice\"", File.ReadAllText(json));
+            Assert.Equal(new[] { "Invoice", "Empty" }, ImportRulesDefFile.FromFile(json).ImportRules.Select(r => r.ShortName));
+            Assert.Same(loaded.ImportRules, loaded.ImportRules.AddNew().Parent);
 
             string copy = Path.Combine(dir, "copy.xml");
             loaded.SaveCopy(copy);
@@ -150,6 +155,7 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.False(reloaded.XMLSimulationFiles.GetByGuid(simFile.Guid).IsNewFile);
             File.WriteAllText(Path.Combine(dataDir, "broken.xml"), "not xml");
             Assert.Empty(ServerConfigCache.FromFile(Path.Combine(dataDir, "broken.xml")).XMLSimulationFiles);
+            Assert.Same(cache.XMLSimulationFiles, cache.XMLSimulationFiles.AddNew().Parent);
 
             long version = saved.Version;
             Assert.True(saved.OnValidate());
@@ -188,6 +194,13 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             rule.BusinessObjects[0].Properties.Add(new BusinessObjectProperty { Name = "City" });
             rule.BusinessObjectRegistry.RefreshAllProperties();
             Assert.Equal(new[] { "CustomerNo", "City" }, rule.BusinessObjectRegistry.AllProperties.Select(p => p.Name));
+
+            var ranked = new System.Collections.Generic.List<BusinessObjectProperty> { new BusinessObjectProperty { Name = "b", Rank = 2 }, new BusinessObjectProperty { Name = "none" }, new BusinessObjectProperty { Name = "a", Rank = 1 } };
+            var holders = ranked.Select(p => new BusinessPropertyAndMappingHolder { Property = p }).Reverse().ToList();
+            ranked.Sort();
+            holders.Sort();
+            Assert.Equal(new[] { "none", "a", "b" }, ranked.Select(p => p.Name));
+            Assert.Equal(new[] { "none", "a", "b" }, holders.Select(h => h.Property.Name));
         }
 
         [Fact]
@@ -204,6 +217,16 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.Equal(new[] { "conf" }, zipper.GetZipRootDirs(zip));
             string target = zipper.UnzipFile(zip);
             Assert.Equal("pdf", File.ReadAllText(Path.Combine(target, "conf", "sub", "a.pdf")));
+
+            // nothing to pack, or the zip written to a stream: the existing zip stays; a zip that cannot be created throws
+            byte[] packed = File.ReadAllBytes(zip);
+            zipper.ProcessDir(src, src, new[] { "*.none" }, SearchOption.AllDirectories, zip);
+            var stm = new MemoryStream();
+            zipper.ProcessDir(src, src, null, SearchOption.AllDirectories, zip, null, stm);
+            Assert.Equal(packed, File.ReadAllBytes(zip));
+            using (var streamed = Ionic.Zip.ZipFile.Read(new MemoryStream(stm.ToArray())))
+                Assert.Contains(streamed.Entries, e => e.FileName.EndsWith("sub/a.pdf"));
+            Assert.ThrowsAny<Exception>(() => zipper.ProcessDir(src, src, null, SearchOption.AllDirectories, Path.Combine(src, "missing", "x.zip")));
 
             string flat = Path.Combine(TestDir.Create(), "flat.zip");
             zipper.ProcessFiles(new[] { Path.Combine(src, "conf", "server.xml") }, flat, null);

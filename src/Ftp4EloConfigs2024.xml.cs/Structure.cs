@@ -10,6 +10,9 @@ namespace Belveza.Ftp4Elo.Configuration
     [XmlRoot("structure")]
     public class Structure : BindingList<Element>, IXmlSerializable
     {
+        // serializers built with a root attribute are not cached by the framework
+        private static readonly XmlSerializer m_elementSerializer = new XmlSerializer(typeof(Element), new XmlRootAttribute("element"));
+
         #region IXmlSerializable Members
 
         System.Xml.Schema.XmlSchema IXmlSerializable.GetSchema()
@@ -19,6 +22,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
         void IXmlSerializable.ReadXml(XmlReader reader)
         {
+            if (reader.IsEmptyElement) { reader.Skip(); return; }
             int depth = reader.Depth;
             while (reader.Read())
             {
@@ -38,7 +42,7 @@ namespace Belveza.Ftp4Elo.Configuration
                         XmlDocument d = new XmlDocument();
                         d.Load(strm);
                         XmlElement elem = (XmlElement)d.SelectSingleNode("element");
-                        Element e = (Element)new XmlSerializer(typeof(Element), new XmlRootAttribute("element")).Deserialize(new XmlNodeReader(elem));
+                        Element e = (Element)m_elementSerializer.Deserialize(new XmlNodeReader(elem));
                         Items.Add(e);
                     }
                 }
@@ -52,7 +56,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
         void IXmlSerializable.WriteXml(XmlWriter writer)
         {
-            XmlSerializer ser = new XmlSerializer(typeof(Element), new XmlRootAttribute("element"));
+            XmlSerializer ser = m_elementSerializer;
             foreach (Element elem in Items)
             {
                 using (MemoryStream strm = new MemoryStream())

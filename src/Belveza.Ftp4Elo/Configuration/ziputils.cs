@@ -109,9 +109,11 @@ namespace Belveza.Ftp4Elo.Configuration
             if (!string.IsNullOrEmpty(zipFileName))
                 tmpFile = zipFileName + ".tmp";
 
+            bool succeeded = false;
             try
             {
                 ProcessDir(baseDir, inputDir, extArray, so, buffer, ref zipFile, tmpFile, password, true, stm);
+                succeeded = true;
             }
             catch (Exception)
             {
@@ -123,8 +125,8 @@ namespace Belveza.Ftp4Elo.Configuration
                 if (zipFile != null)
                     zipFile.Dispose();
 
-                // ZIP-Datei rename
-                if (string.IsNullOrEmpty(tmpFile) == false)
+                // ZIP-Datei rename (only a complete temp file replaces the zip)
+                if (succeeded && string.IsNullOrEmpty(tmpFile) == false && File.Exists(tmpFile))
                 {
                     if (File.Exists(zipFileName))
                         File.Delete(zipFileName);
@@ -181,8 +183,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     {
                         Console.Error.WriteLine("Error while opening ZIP file " + zipOutputFile);
                         Console.Error.WriteLine(e.Message);
-                        System.Environment.Exit(1000);
-                        return;
+                        throw;
                     }
                 }
                 // add file to zip
@@ -228,7 +229,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
                 foreach (string dir in dirs)
                 {
-                    ProcessDir(baseDir, dir, extArray, so, buffer, ref zipFile, zipOutputFile, password, wholeFile);
+                    ProcessDir(baseDir, dir, extArray, so, buffer, ref zipFile, zipOutputFile, password, wholeFile, stm);
                 }
             }
 

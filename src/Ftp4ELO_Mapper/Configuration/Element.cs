@@ -41,12 +41,26 @@ namespace Belveza.Ftp4Elo.Configuration
 
 		public Element Clone()
 		{
-			return 
+			Element retVal =
 				new Element()
 				{
 					m_type = this.m_type,
-					m_value = this.m_value
+					m_value = this.m_value,
+					m_businessObjectMappingID = this.m_businessObjectMappingID,
+					m_condition = this.m_condition,
+					m_maskId = this.m_maskId,
+					m_mustExist = this.m_mustExist,
+					m_partialName = this.m_partialName,
+					m_sortMode = this.m_sortMode,
+					m_emptyFolderBehavior = this.m_emptyFolderBehavior,
+					m_objectType = this.m_objectType,
+					m_aclItems = this.m_aclItems.Clone()
 				};
+			foreach (MetaMapping mapping in m_metaMappings)
+				retVal.m_metaMappings.Add(new MetaMapping { Condition = mapping.Condition, Caption = mapping.Caption, Source = mapping.Source, Destination = mapping.Destination });
+			foreach (Element child in m_children)
+				retVal.m_children.Add(child.Clone());
+			return retVal;
 		}
 
 		#endregion

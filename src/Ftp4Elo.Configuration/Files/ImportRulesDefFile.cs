@@ -72,7 +72,9 @@ namespace Belveza.Ftp4Elo.Configuration
 
 			using (FileStream stm = new FileStream(fileName, FileMode.Open, FileAccess.Read))
 			{
-				instance = FromStream(stm);
+				if (String.Compare(Path.GetExtension(fileName), ".json", true) == 0)
+					instance = JsonConvert.DeserializeObject<ImportRulesDefFile>(new StreamReader(stm, Encoding.UTF8).ReadToEnd());
+				else instance = FromStream(stm);
 				instance.m_fileName = fileName;
 			}
 			if (instance.m_isInitialGuid)

@@ -188,7 +188,7 @@ namespace Belveza.Ftp4Elo.Configuration
             set
             {
                 m_globalName = value;
-                RaisePropertyChanged("AliasName");
+                RaisePropertyChanged("GlobalName");
             }
         }
         [XmlArray("automationrules")]
@@ -261,7 +261,7 @@ namespace Belveza.Ftp4Elo.Configuration
             set
             {
                 m_businessObjectMappingID = value;
-                RaisePropertyChanged("BusinessObjectID");
+                RaisePropertyChanged("BusinessObjectMappingID");
             }
         }
         [XmlElement("calcmd5")]

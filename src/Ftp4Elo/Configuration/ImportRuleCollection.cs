@@ -21,7 +21,7 @@ namespace Belveza.Ftp4Elo.Configuration
         protected override void OnAddingNew(AddingNewEventArgs e)
         {
             base.OnAddingNew(e);
-            ((ImportRule)e.NewObject).Parent = this;
+            if (e.NewObject is ImportRule rule) rule.Parent = this;
         }
         protected override void SetItem(int index, ImportRule item)
         {

@@ -167,7 +167,7 @@ namespace Belveza.Ftp4Elo.Configuration
             {
                 CultureInfo cultureInfo = new CultureInfo("en-US");
                 if (m_type == ValidityCheckType.Integer)
-                    val = Convert.ToInt64(val);
+                    val = Convert.ToInt64(val ?? string.Empty);
                 else if (m_type == ValidityCheckType.Date)
                 {
                     if (!(val is DateTime))
@@ -313,7 +313,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     {
                         isRegexFailed = true;
                         List<Regex> validators = new List<Regex>();
-                        foreach (string regexStr in m_formats)
+                        foreach (string regexStr in m_formats ?? new string[0])
                         {
                             try
                             {

@@ -19,10 +19,10 @@ namespace Belveza.Ftp4Elo.Configuration
 
 		public int CompareTo(BusinessPropertyAndMappingHolder other)
 		{
-			if (this.Rank.HasValue && other.Rank.HasValue)
+			if (this.Rank.HasValue && other != null && other.Rank.HasValue)
 				return this.Rank.Value.CompareTo(other.Rank.Value);
 			else
-				return -1;
+				return Nullable.Compare(this.Rank, other?.Rank);
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace Belveza.Ftp4Elo.Configuration
                 {
                     if (!keepOpen)
                     {
-                        m_stm.Dispose();
+                        m_stm?.Dispose();
                         m_stm = null;
                     }
                 }
@@ -75,7 +75,7 @@ namespace Belveza.Ftp4Elo.Configuration
             {
                 if (!keepOpen)
                 {
-                    m_stm.Dispose();
+                    m_stm?.Dispose();
                     m_stm = null;
                 }
             }
@@ -109,7 +109,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
         protected void Init(Stream stm, bool keepOpen = false)
         {
-            using (ZipInputStream zis = new ZipInputStream(stm))
+            using (ZipInputStream zis = new ZipInputStream(stm, keepOpen))
             {
                 while (true)
                 {
@@ -202,6 +202,7 @@ namespace Belveza.Ftp4Elo.Configuration
             }
 
            
+            if (m_serverConfig != null)
             foreach (ConfigLookupResult resElem in res)
             {
                 foreach (ImportDir dir in m_serverConfig.ImportDirectories)

@@ -327,7 +327,7 @@ namespace Belveza.Ftp4Elo.Configuration
         protected override void OnAddingNew(AddingNewEventArgs e)
         {
             base.OnAddingNew(e);
-            ((XMLSimulationFile)e.NewObject).Parent = this;
+            if (e.NewObject is XMLSimulationFile file) file.Parent = this;
         }
 
         protected override void InsertItem(int index, XMLSimulationFile item)
