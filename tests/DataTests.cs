@@ -28,6 +28,7 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.Equal(new[] { "DateStart", "Owner" }, orders.GetVariables());
             Assert.StartsWith("SELECT * FROM orders", orders.GetQueryText());
             Assert.Empty(manager.Queries.Values.Single(q => q.FileName.EndsWith("Customers.sql")).GetVariables());
+            Assert.Equal(2, new DataQueryManager(queries + Path.DirectorySeparatorChar).Queries.Count);
 
             var names = new DataQueryDataSource(new object[0]).GetDataObjects().Select(o => o.ToString()).ToArray();
             Assert.Equal(manager.Queries.Values.Select(q => q.Name).OrderBy(n => n, StringComparer.OrdinalIgnoreCase), names);
@@ -103,6 +104,16 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
                 Assert.Equal(Convert.ToBase64String(Encoding.Default.GetBytes("[a|b]")), request.QueryString["filter"]);
                 Assert.Equal("Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("u:p")), request.Headers["Authorization"]);
             }
+
+            // no matching data, a plain object without a data path, and a data path to one object with table columns
+            foreach (string answer in new[] { "[]", "{\"a\":\"1\"}", "{\"data\":{\"a\":\"1\",\"T::c\":\"x\"}}" })
+                using (var service = new DataService(200, "application/json", answer))
+                {
+                    settings.DataPath = answer.Contains("data") ? "data" : null;
+                    DataServiceResult result = new DataServiceClient(null, null, settings) { BaseURL = service.Url }.QueryDataService(meta);
+                    Assert.Equal(answer == "[]" ? null : "1", result.Keys.ContainsKey("{a}") ? result.Keys["{a}"] : null);
+                    Assert.Equal(answer.Contains("T::c") ? 1 : 0, result.DataSet.Tables.Count);
+                }
 
             settings.ServiceType = DataServiceType.SAPIdxConnector;
             settings.Parameters.Add(new Parameter { Name = "sap_truncate_leading_zeros", Value = "2" });

@@ -81,6 +81,10 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             SideBarTilePage page = sideBar.TilePages.Single();
             Assert.Equal("Main", page.Caption);
             Assert.Equal(Set, page.TileSets.Single().TileSetId);
+            new SideBarELOImportAction().Execute();
+            Assert.Single(sideBar.TileSets.Single().TileItemList);
+            Assert.Single(sideBar.TilePages.Single().TileSets);
+            Assert.Equal(0, sideBar.TilePages.Single().Rank);
 
             tools.Answer = false;
             sideBar.TileItems.Clear();

@@ -90,6 +90,7 @@ namespace Belveza.Ftp4Elo.Configuration
             set
             {
                 m_serviceType = value;
+                RaisePropertyChanged("ServiceType");
             }
         }
 

@@ -280,11 +280,11 @@ namespace Belveza.Ftp4Elo.Configuration
 			{
 				return new string[] { };
 			}
-			System.Text.RegularExpressions.Regex rex = new System.Text.RegularExpressions.Regex(ServletContainers, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+			System.Text.RegularExpressions.Regex rex = m_servletContainersIsRegEx ? new System.Text.RegularExpressions.Regex(ServletContainers, System.Text.RegularExpressions.RegexOptions.IgnoreCase) : null;
 
 			System.ServiceProcess.ServiceController[] sallServices = null;
 
-			string[] SearchForServices = ServletContainers.Split(',');
+			string[] SearchForServices = ServletContainers.Split(',').Select(i => i.Trim()).Where(i => i.Length > 0).ToArray();
 
 			System.Collections.Generic.List<System.ServiceProcess.ServiceController>
 				colonlyRelevantServices = new System.Collections.Generic.List<System.ServiceProcess.ServiceController>();
@@ -295,7 +295,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
 				foreach (string T in SearchForServices)
 				{
-					if (service.ServiceName.ToLower().Contains(T.ToLower()))
+					if (rex != null ? rex.IsMatch(service.ServiceName) : service.ServiceName.ToLower().Contains(T.ToLower()))
 					{
 						bIsRelevant = true;
 					}

@@ -79,7 +79,7 @@ namespace Belveza.Ftp4Elo.Configuration
                                 DataQuery query = new DataQuery();
                                 query.FileName = queryFile;
                                 query.Name = Path.GetFileNameWithoutExtension(queryFile);
-                                query.SubPath = fileDir.Substring(m_queriesPath.Length);
+                                query.SubPath = fileDir.Substring(m_queriesPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length);
                                 if (!m_queries.ContainsKey(query.Name)) m_queries.Add(query.Name, query);
                             }
                             catch (Exception) { }

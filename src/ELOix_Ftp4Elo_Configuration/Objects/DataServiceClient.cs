@@ -132,6 +132,8 @@ namespace Belveza.Ftp4Elo.Configuration
                     }
                 }
                 pSet.Name = paramSetName;
+                pSet.URL = paramBasedURL;
+                paramBasedURL = baseURL;
                 urls.Add(pSet);
             }
 
@@ -415,7 +417,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     {
                         object keyObj = dRow[nameCol.ColumnName];
                         string value = System.Convert.ToString(dRow[valueCol.ColumnName]);
-                        dataSvcResult.Keys.Add("{" + (keyObj == null ? null : keyObj.ToString()) + "}", value);
+                        dataSvcResult.Keys["{" + (keyObj == null ? null : keyObj.ToString()) + "}"] = value;
                     }
                 }
             }
@@ -471,8 +473,12 @@ namespace Belveza.Ftp4Elo.Configuration
             {
                 resultArray = (JArray)document;
             }
+            else if (document is JObject)
+            {
+                record = (JObject)document;
+            }
 
-            if (resultArray != null)
+            if (resultArray != null && resultArray.Count > 0)
             {
                 record = (JObject)resultArray[0];
             }
@@ -480,7 +486,7 @@ namespace Belveza.Ftp4Elo.Configuration
             string tableNodeSep = "::";
             bool includesTables = false;
 
-            foreach (KeyValuePair<string, JToken> recordItem in record)
+            foreach (KeyValuePair<string, JToken> recordItem in record ?? new JObject())
             {
                 if (recordItem.Key.Contains(tableNodeSep))
                 {
@@ -491,7 +497,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
             if (includesTables)
             {
-                foreach (JToken token in resultArray)
+                foreach (JToken token in resultArray ?? new JArray(record))
                 {
                     JObject row = (JObject)token;
                     Dictionary<string, DataRow> rowTables = new Dictionary<string, DataRow>(StringComparer.CurrentCultureIgnoreCase);

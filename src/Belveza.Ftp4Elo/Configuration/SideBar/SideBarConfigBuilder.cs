@@ -80,6 +80,7 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
 
                         ELORepositoryNodeCollection tileSetTiles = m_ixWrapper.CollectChildList(objNode.GUID, null, false, true);
                         int rank = 0;
+                        sbSet.TileItemList.Clear();
                         foreach (ELORepositoryNode tileObj in tileSetTiles)
                         {
                             sbSet.TileItemList.Add(new SideBarTileItemRef()
@@ -127,12 +128,13 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
                         {
                             sbPage = new SideBarTilePage();
                             sbPage.Id = repNode.GUID;
+                            sbPage.Rank = rank++;
                         }
-                        sbPage.Rank = rank++;
                         sbPage.Caption = repNode.ShortName;
 
                         ELORepositoryNodeCollection pageSets = m_ixWrapper.CollectChildList(repNode.GUID, null, true, false);
                         int rank2 = 0;
+                        sbPage.TileSets.Clear();
                         foreach(ELORepositoryNode setObj in pageSets)
                         {
                             sbPage.TileSets.Add(new SideBarTileSetRef()
@@ -244,7 +246,7 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
                     if (string.Compare(kvPair[0], "id", true) == 0)
                     {
                     }
-                    else if (p != null)
+                    else if (p != null && kvPair.Length == 2)
                     {
                         string valueString = kvPair[1];
                         if (!string.IsNullOrEmpty(valueString))

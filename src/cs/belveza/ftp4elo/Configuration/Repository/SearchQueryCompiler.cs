@@ -135,6 +135,12 @@ namespace Belveza.Ftp4Elo.Configuration
 				metadata.Add(objkey);
             }
             indexInfo.objKeys = metadata.ToArray();
+			if (m_minDate != null || m_maxDate != null)
+			{
+				string minDate = m_minDate is DateTime ? ((DateTime)m_minDate).ToString("yyyyMMdd") : m_minDate as string;
+				string maxDate = m_maxDate is DateTime ? ((DateTime)m_maxDate).ToString("yyyyMMdd") : m_maxDate as string;
+				indexInfo.iDateIso = minDate + "..." + maxDate;
+			}
 
 			if (!string.IsNullOrEmpty(m_searchQuery.ParentFolderId))
             {
