@@ -132,6 +132,16 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
 
             new AzureClientSecretValidationAction().Execute(new AzureClientSecret { TenantId = Tenant });
             Assert.Equal("ApplicationId is empty.", tools.Shown.Last());
+
+            // a client secret beside the certificate: the certificate signs in, and the report says so
+            tools = ScriptedDialogTools.Install();
+            tools.Input = "10";
+            var both = new AzureClientSecret { TenantId = Tenant, ApplicationId = "app-cert", ClientSecret = "s3cret" };
+            new CreateSelfSignedAction().Execute(both);
+            using (var cert = new System.Security.Cryptography.X509Certificates.X509Certificate2(both.PfxFileData, both.PfxPassword)) CreateTenant(cert.Thumbprint);
+            timer.Start();
+            new AzureClientSecretValidationAction().Execute(both);
+            Assert.Contains(" - Credential: PFX certificate", tools.Shown.Last());
         }
 
         [Fact]
@@ -190,6 +200,7 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
                 };
                 answers.Start();
                 dialog.Show();
+                Assert.True(Find<SimpleButton>(control).Single(b => b.Text.StartsWith("Interactive")).Width > 0, "login button");
                 var manager = new AzureApplicationManager("token");
                 var applications = manager.GetApplicationsAsync();
                 Pump(() => applications.IsCompleted, "apps");
@@ -203,6 +214,12 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
                 Assert.Equal(new[] { true, false }, permissions.Select(p => p.Enabled));
                 Assert.Equal(new[] { "http://localhost/a" }, redirects.Select(r => r.Uri).Where(u => u != null));
                 Assert.True(control.OkEnabled, "ok enabled " + init.Status + init.Exception + string.Join(" | ", shown));
+
+                RadioGroup mode = Find<RadioGroup>(control).Single(r => r.Properties.Items[0].Description == "Use existing application");
+                mode.SelectedIndex = 1;
+                Pump(() => permissions.All(p => !p.Enabled) && redirects.Count == 0, "create mode");
+                mode.SelectedIndex = 0;
+                Pump(() => permissions[0].Enabled && redirects.Any(r => r.Uri == "http://localhost/a"), "existing mode again");
 
                 apps.EditValue = "o2";
                 Pump(() => permissions.All(p => !p.Enabled) && redirects.All(r => r.Uri == null), "select");

@@ -83,7 +83,7 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             new ServiceInstallAction().Execute(ServiceInstance.FromArgs(new[] { "--name", name, "--jdkruntimepath", Path.Combine(jdk, "missing") }));
             closer.Stop();
             Assert.Equal(new[] { "Cannot install service instance" }, shown);
-            ServiceInstance instance = ServiceInstance.FromArgs(new[] { "--name", name, "--jdkruntimepath", jdk, "--max", "800" });
+            ServiceInstance instance = ServiceInstance.FromArgs(new[] { "--name", name, "--jdkruntimepath", jdk, "--max", "800", "--jvmoptions", "-Xss2m" });
 
             new ServiceInstallAction().Execute(instance);
 
@@ -93,6 +93,7 @@ namespace Belveza.Ftp4Elo.Configuration.Tests
             Assert.Equal("start " + lib, options.StartParams);
             Assert.Equal(200, options.MinHeapSize);
             Assert.Equal(800, options.MaxHeapSize);
+            Assert.Equal("-Dcatalina.instancename=" + name + " -Xss2m", options.OtherJvmOptions);
             Assert.Equal(System.ServiceProcess.ServiceStartMode.Automatic, options.ServiceStartMode);
             Assert.True(new TomcatWindowsConfigurator(options).ServiceExists());
             Assert.Contains(options.ServiceName, new TomcatServiceDataSource(new object[] { name.Substring(0, 6) }).GetDataObjects());

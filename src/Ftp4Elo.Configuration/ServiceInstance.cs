@@ -56,6 +56,8 @@ namespace Belveza.Ftp4Elo.Configuration
 					arg = arg.Substring(1);
 				if (arg.StartsWith("/"))
 					arg = arg.Substring(1);
+				if (i + 1 >= args.Length)
+					break;
 				switch (arg)
 				{
 					case "name":
@@ -139,8 +141,8 @@ namespace Belveza.Ftp4Elo.Configuration
 
 			if (String.Compare(name, "ftp4elo", true) != 0 && String.Compare(name, "ddi4elo", true) != 0)
 			{
-				serviceExeName = m_name + "-" + name + ".exe";
-				serviceExewName = m_name + "-" + name + "w.exe";
+				serviceExeName = "ftp4elo-" + name + ".exe";
+				serviceExewName = "ftp4elo-" + name + "w.exe";
 			}
 			
 			Type thisType = typeof(ServiceInstance);
@@ -195,7 +197,7 @@ namespace Belveza.Ftp4Elo.Configuration
 			options.ServiceDisplayName = String.Format(serviceName, this.Name);
 			options.ServiceStartMode = ServiceStartMode.Automatic;
 			options.JvmPath = jvmPath;
-			options.OtherJvmOptions = "-Dcatalina.instancename=" + name;
+			options.OtherJvmOptions = "-Dcatalina.instancename=" + name + (String.IsNullOrWhiteSpace(JvmOptions) ? "" : " " + JvmOptions.Trim());
 			if (MinMemory.HasValue)
 				options.MinHeapSize = MinMemory.Value;
 			else

@@ -194,7 +194,7 @@ namespace Belveza.Ftp4Elo.Configuration.Security
             var root = new TableLayoutPanel { Dock = DockStyle.Fill, Padding = new Padding(8), RowCount = 3, ColumnCount = 1 };
             root.RowStyles.Add(new RowStyle(SizeType.Absolute, 72)); root.RowStyles.Add(new RowStyle(SizeType.Percent, 100)); root.RowStyles.Add(new RowStyle(SizeType.Absolute, 44));
             var top = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 5, RowCount = 2 };
-            top.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 110)); top.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 520)); top.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 0)); top.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 20)); top.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            top.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 110)); top.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 520)); top.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize)); top.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 20)); top.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             top.Controls.Add(Label("Tenant ID/domain"), 0, 0); top.Controls.Add(m_tenant, 1, 0); top.Controls.Add(m_login, 2, 0); top.Controls.Add(m_loginStatus, 4, 0);
             top.Controls.Add(Label("Login requires Application.ReadWrite.All and Directory.Read.All delegated permissions."), 0, 1); top.SetColumnSpan(top.GetControlFromPosition(0, 1), 5);
             root.Controls.Add(top, 0, 0);
@@ -292,6 +292,7 @@ namespace Belveza.Ftp4Elo.Configuration.Security
                 m_applications.Properties.DataSource = apps;
                 var matching = apps.FirstOrDefault(i => string.Equals(i.AppId, m_secret.ApplicationId, StringComparison.OrdinalIgnoreCase));
                 if (matching != null) m_applications.EditValue = matching.Id;
+                if (m_mode.SelectedIndex == 1) await UpdateModeAsync();
             }
             catch (Exception ex) { XtraMessageBox.Show("Interactive Azure login failed:\r\n" + ex.Message, "Azure", MessageBoxButtons.OK, MessageBoxIcon.Error); }
             finally { SetBusy(false); }
@@ -483,6 +484,7 @@ namespace Belveza.Ftp4Elo.Configuration.Security
             if (!create)
             {
                 ClearStagedApplication();
+                await LoadSelectedApplicationAsync();
                 RefreshOkEnabled();
                 return;
             }

@@ -187,7 +187,7 @@ namespace Belveza.Ftp4Elo.Configuration
                 }
 
                 m_allLibraries = libs;
-                File.WriteAllLines(prefFile, destLines.ToArray(), Encoding.UTF8);
+                File.WriteAllLines(prefFile, destLines.ToArray(), new UTF8Encoding(false));
             }
         }
 

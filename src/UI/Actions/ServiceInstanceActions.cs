@@ -50,7 +50,7 @@ namespace Belveza.Ftp4Elo.Configuration
 					CreateNoWindow = false,
 					WindowStyle = ProcessWindowStyle.Normal,
 				};
-				Process.Start(psi);
+				Process.Start(psi)?.Dispose();
 			}
 			catch (Exception ex)
 			{
@@ -84,8 +84,8 @@ namespace Belveza.Ftp4Elo.Configuration
 			var warnings = new System.Collections.Generic.List<string>();
 			string coreJar = Path.Combine(lib, "belveza-ftp4elo.jar");
 			if (!File.Exists(coreJar)) warnings.Add("Core library is missing: " + coreJar);
-			if (instance.MinMemory.HasValue && instance.MaxMemory.HasValue && instance.MaxMemory.Value <= instance.MinMemory.Value)
-				warnings.Add("Maximum memory (" + instance.MaxMemory.Value + " MB) must be greater than minimum memory (" + instance.MinMemory.Value + " MB).");
+			if (instance.MinMemory.HasValue && instance.MaxMemory.HasValue && instance.MaxMemory.Value < instance.MinMemory.Value)
+				warnings.Add("Maximum memory (" + instance.MaxMemory.Value + " MB) must not be below minimum memory (" + instance.MinMemory.Value + " MB).");
 
 			string java = RuntimePathResolver.ResolveJavaExecutable(instance.JdkRuntimePath);
 			if (string.Equals(java, "auto", StringComparison.OrdinalIgnoreCase) || !File.Exists(java))

@@ -225,7 +225,7 @@ namespace Belveza.Ftp4Elo.Configuration.Security
             sb.AppendLine(" - Name: " + (string.IsNullOrWhiteSpace(secret.ApplicationName) ? "[not set]" : secret.ApplicationName));
             sb.AppendLine(" - Id: " + secret.ApplicationId);
             sb.AppendLine(" - TenantId: " + secret.TenantId);
-            sb.AppendLine(" - Credential: " + (string.IsNullOrWhiteSpace(secret.ClientSecret) ? "PFX certificate" : "Client secret"));
+            sb.AppendLine(" - Credential: " + ((secret.PfxFileData != null && secret.PfxFileData.Length > 0) || !string.IsNullOrWhiteSpace(secret.PfxFileName) ? "PFX certificate" : "Client secret"));
             return sb;
         }
 

@@ -19,7 +19,7 @@ namespace Belveza.Ftp4Elo.Configuration
 			if (useCmd)
 			{
 				startProgram = "cmd.exe";
-				args = "/k \"" + fileName + "\"";
+				args = String.IsNullOrEmpty(args) ? "/k \"" + fileName + "\"" : "/k \"\"" + fileName + "\" " + args + "\"";
 			}
 			else
 			{
@@ -67,7 +67,7 @@ namespace Belveza.Ftp4Elo.Configuration
 					psi.EnvironmentVariables.Add (pair.Key, pair.Value);
 			}
 
-			Process.Start(psi);
+			Process.Start(psi)?.Dispose();
 		}
 
 		#endregion
