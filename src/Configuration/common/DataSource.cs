@@ -291,11 +291,11 @@ namespace Belveza.Ftp4Elo.Configuration
 
 			foreach (System.ServiceProcess.ServiceController service in System.ServiceProcess.ServiceController.GetServices())
 			{
-				bool bIsRelevant = false;
+				bool bIsRelevant = rex != null && rex.IsMatch(service.ServiceName);
 
 				foreach (string T in SearchForServices)
 				{
-					if (rex != null ? rex.IsMatch(service.ServiceName) : service.ServiceName.ToLower().Contains(T.ToLower()))
+					if (rex == null && service.ServiceName.ToLower().Contains(T.ToLower()))
 					{
 						bIsRelevant = true;
 					}
