@@ -21,8 +21,7 @@ namespace Belveza.Ftp4Elo.Configuration
         public static Branding FromStream(Stream stm)
         {
 			XmlSerializer serializer = new XmlSerializer(typeof(Branding));
-            Branding br = (Branding)serializer.Deserialize(stm);
-            return br;
+            return (Branding)serializer.Deserialize(stm);
         }
 
         [XmlIgnore()]
@@ -34,8 +33,7 @@ namespace Belveza.Ftp4Elo.Configuration
                 {
                     try
                     {
-                        string assemblyName = System.IO.Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location).ToLower().Replace("config", "");
-                        return assemblyName;
+                        return System.IO.Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location).ToLower().Replace("config", "");
                     }
                     catch (Exception) { return DEFAULT_BRANDING_NAME; }
                 }

@@ -82,8 +82,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
 		public static string GetShellVerbExe(string ext, string verb = "open")
 		{
-			var result=AssocQueryStringInvoke(AssocStr.Executable, ext, verb);
-			return result;
+			return AssocQueryStringInvoke(AssocStr.Executable, ext, verb);
 		}
 	}
 }

@@ -15,8 +15,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
 		public static SimpleListResult FromJson(string json)
 		{
-			var result = JsonConvert.DeserializeObject<SimpleListResult>(json,JsonHelper.GetSettings(false,true));
-			return result;
+			return JsonConvert.DeserializeObject<SimpleListResult>(json,JsonHelper.GetSettings(false,true));
 		}
 	}
 }

@@ -136,8 +136,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
         public override string ToString()
         {
-            string retVal = GetType().Name;
-            return retVal;
+            return GetType().Name;
         }
 	}
 }

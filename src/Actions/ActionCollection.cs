@@ -125,9 +125,8 @@ namespace Belveza.Ftp4Elo.Configuration
 
 		ServerConfig IAssociatedServerConfig.GetServerConfig()
 		{
-			ServerConfig retval = null;
 			if (m_parent != null) return ((IAssociatedServerConfig)m_parent).GetServerConfig();
-			return retval;
+			return null;
 		}
 
 		#endregion

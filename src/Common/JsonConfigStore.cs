@@ -138,12 +138,8 @@ namespace Belveza.Ftp4Elo.Configuration
 
         public IDirty Query<T>()
         {
-            IDirty resultObj = null;
-
             Type searchType = typeof(T);
-            resultObj = m_configFiles.SingleOrDefault(i => i.GetType().Equals(searchType));
-
-            return resultObj;
+            return m_configFiles.SingleOrDefault(i => i.GetType().Equals(searchType));
         }
 
         public object QueryObject(Type searchType, String propertyName)

@@ -61,9 +61,7 @@ namespace Belveza.Ftp4Elo.Configuration
 		{
 			System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(typeof(ImportRulesDefFile));
 
-			ImportRulesDefFile instance = (ImportRulesDefFile)ser.Deserialize(stm);
-            
-            return instance;
+			return (ImportRulesDefFile)ser.Deserialize(stm);
 		}
 
 		public static ImportRulesDefFile FromFile(String fileName)
