@@ -8,9 +8,9 @@ namespace Belveza.Ftp4Elo.Configuration
     public class ImportRuleCollection : BindingList<ImportRule>, IParentObject 
     {
         private ImportRulesDefFile m_parent = null;
-        public ImportRuleCollection(ImportRulesDefFile parentRule)
+        public ImportRuleCollection(ImportRulesDefFile parentFile)
         {
-            this.m_parent = parentRule;
+            this.m_parent = parentFile;
         }
         protected override void InsertItem(int index, ImportRule item)
         {

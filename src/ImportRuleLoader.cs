@@ -29,9 +29,9 @@ namespace Belveza.Ftp4Elo.Configuration
         /// <returns></returns>
         public List<ImportRule> GetAllRules()
         {
-            List<ImportRule> tmp = new List<ImportRule>();
-            m_rules.ForEachObject(i => tmp.AddRange(i.ImportRules.ToArray()));
-            return tmp;
+            List<ImportRule> rules = new List<ImportRule>();
+            m_rules.ForEachObject(i => rules.AddRange(i.ImportRules.ToArray()));
+            return rules;
         }
         /// <summary>
         /// Gets all rules which have BusinessObjects assigned

@@ -26,15 +26,13 @@ namespace Belveza.Ftp4Elo.Configuration.DatabaseSchema
         public static Schema FromStream(Stream stm)
         {
             XmlSerializer xs = new XmlSerializer(typeof(Schema));
-            Schema res = xs.Deserialize(stm) as Schema;
-            return res;
+            return xs.Deserialize(stm) as Schema;
         }
 
         public static Schema FromReader(TextReader reader)
         {
             XmlSerializer xs = new XmlSerializer(typeof(Schema));
-            Schema res = xs.Deserialize(reader) as Schema;
-            return res;
+            return xs.Deserialize(reader) as Schema;
         }
 
         public static Schema FromFile(string fileName)

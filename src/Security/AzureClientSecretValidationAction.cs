@@ -58,8 +58,6 @@ namespace Belveza.Ftp4Elo.Configuration.Security
 
                 if (!PromptValidationOptions(out mode, out mailAddress, out displayName))
                     return;
-
-                AzureADAppConfig config = model.ToAzureADAppConfig();
                 GraphHelper gh = new GraphHelper();
                 X509Certificate2 cert = null;
 
