@@ -215,9 +215,9 @@ namespace Belveza.Ftp4Elo.Configuration
                 }
 
             }
-            catch (InvalidCastException ice)
+            catch (InvalidCastException)
             {
-                throw ice;
+                throw;
             }
             catch (Exception ex)
             {

@@ -175,14 +175,14 @@ namespace Belveza.Ftp4Elo.Configuration
                         var businessObject = r.BusinessObjects.FirstOrDefault(i => string.Compare(i.Name, businessObjectName, true) == 0);
                         if (businessObject != null)
                         {
-                            ConfigLookupResult buR = new ConfigLookupResult()
+                            ConfigLookupResult lookupResult = new ConfigLookupResult()
                             {
                                 BusinessObject = businessObject,
                                 ImportRule = r,
                                 RuleFile = rulesDef
                             };
 
-                            res.Add(buR);
+                            res.Add(lookupResult);
 
                         }
 
@@ -237,9 +237,9 @@ namespace Belveza.Ftp4Elo.Configuration
             ImportRule res = null;
 
             Guid? importRuleGuid = null;
-            Guid guidTest;
-            if (Guid.TryParse(importRuleNameOrGuid, out guidTest))
-                importRuleGuid = guidTest;
+            Guid parsedGuid;
+            if (Guid.TryParse(importRuleNameOrGuid, out parsedGuid))
+                importRuleGuid = parsedGuid;
 
             foreach (var rulesDef in m_importRulesFiles)
             {

@@ -96,7 +96,7 @@ namespace Belveza.Ftp4Elo.Configuration
         /// <param name="so">Gibt an, ob Unterverzeichnisse mit eingepackt werden.</param>
         /// <param name="zipFileName">Dateiname des ZIP-Files</param>
         /// <param name="password">ZIP-Passwort. Wenn NULL, wird das Datei nicht verschlüsselt.</param>
-        /// <param name="stm">Strem-Objekt. Wird zum Streamen der ZIP-Datei an die Aufrufende Instanz verwendet.
+        /// <param name="stm">Stream-Objekt. Wird zum Streamen der ZIP-Datei an die Aufrufende Instanz verwendet.
         ///     </param>
         public void ProcessDir(string baseDir, string inputDir, string[] extArray, SearchOption so,
             string zipFileName, string password = null, Stream stm = null)
@@ -114,10 +114,6 @@ namespace Belveza.Ftp4Elo.Configuration
             {
                 ProcessDir(baseDir, inputDir, extArray, so, buffer, ref zipFile, tmpFile, password, true, stm);
                 succeeded = true;
-            }
-            catch (Exception)
-            {
-                throw;
             }
             finally
             {
@@ -146,22 +142,22 @@ namespace Belveza.Ftp4Elo.Configuration
                 string fileNameOnly = Path.GetFileName(file);
 
                 // pack only allowed extensions
-                bool packIt = false;
+                bool skipFile = false;
                 if (extArray != null)
                 {
-                    packIt = true;
+                    skipFile = true;
 
                     for (int i = 0; i < extArray.Length; i++)
                     {
                         if (FilenameMatchesPattern(fileNameOnly, extArray[i]))
                         {
-                            packIt = false;
+                            skipFile = false;
                             break;
                         }
                     }
                 }
 
-                if (packIt)
+                if (skipFile)
                     continue;
 
                 // open zip file

@@ -40,7 +40,7 @@ namespace Belveza.Ftp4Elo.Configuration
 				return;
 			if (e.ListChangedType == ListChangedType.ItemAdded) {
 				// Save it
-				XMLMetaDocumentFormat format = this.m_formats [e.NewIndex] as XMLMetaDocumentFormat;
+				XMLMetaDocumentFormat format = this.m_formats [e.NewIndex];
 				string dir = getConfigDir ();
 
 				string fileName = Path.Combine (dir, format.Id.ToString () + ".xmdf");
@@ -50,7 +50,7 @@ namespace Belveza.Ftp4Elo.Configuration
         #endregion
 
         #region METHODS
-				internal void FillFormarts ()
+				internal void FillFormats ()
 				{
 					m_freezeEvents = true;
 					this.Formats.Clear ();
@@ -138,8 +138,7 @@ namespace Belveza.Ftp4Elo.Configuration
         public static T FromStream(Stream stm)
         {
             System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(T));
-            T inst = (T)serializer.Deserialize(stm);
-            return inst;
+            return (T)serializer.Deserialize(stm);
         }
 
         virtual public void Save(string fileName)
@@ -155,8 +154,8 @@ namespace Belveza.Ftp4Elo.Configuration
 
         virtual public void Save(Stream stm)
         {
-            XmlSerializer serializerNatElo = new System.Xml.Serialization.XmlSerializer(typeof(T));
-            serializerNatElo.Serialize(stm, this);
+            XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(T));
+            serializer.Serialize(stm, this);
         }
 
         public void SaveAs(String fileName)

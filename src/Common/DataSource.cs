@@ -282,33 +282,29 @@ namespace Belveza.Ftp4Elo.Configuration
 			}
 			System.Text.RegularExpressions.Regex rex = m_servletContainersIsRegEx ? new System.Text.RegularExpressions.Regex(ServletContainers, System.Text.RegularExpressions.RegexOptions.IgnoreCase) : null;
 
-			System.ServiceProcess.ServiceController[] sallServices = null;
-
-			string[] SearchForServices = ServletContainers.Split(',').Select(i => i.Trim()).Where(i => i.Length > 0).ToArray();
+			string[] searchForServices = ServletContainers.Split(',').Select(i => i.Trim()).Where(i => i.Length > 0).ToArray();
 
 			System.Collections.Generic.List<System.ServiceProcess.ServiceController>
-				colonlyRelevantServices = new System.Collections.Generic.List<System.ServiceProcess.ServiceController>();
+				relevantServices = new System.Collections.Generic.List<System.ServiceProcess.ServiceController>();
 
 			foreach (System.ServiceProcess.ServiceController service in System.ServiceProcess.ServiceController.GetServices())
 			{
-				bool bIsRelevant = rex != null && rex.IsMatch(service.ServiceName);
+				bool isRelevant = rex != null && rex.IsMatch(service.ServiceName);
 
-				foreach (string T in SearchForServices)
+				foreach (string serviceName in searchForServices)
 				{
-					if (rex == null && service.ServiceName.ToLower().Contains(T.ToLower()))
+					if (rex == null && service.ServiceName.ToLower().Contains(serviceName.ToLower()))
 					{
-						bIsRelevant = true;
+						isRelevant = true;
 					}
 				}
 				
-				if (bIsRelevant)
-					colonlyRelevantServices.Add(service);
+				if (isRelevant)
+					relevantServices.Add(service);
 
 			}
 
-			sallServices = colonlyRelevantServices.ToArray();
-
-			return sallServices.Select(i => i.ServiceName).ToArray();
+			return relevantServices.Select(i => i.ServiceName).ToArray();
 		}
 
 		public override string ToString()

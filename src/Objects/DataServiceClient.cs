@@ -71,11 +71,11 @@ namespace Belveza.Ftp4Elo.Configuration
         public CompiledParameterSet PreviewParameterSet(Dictionary<string, string> metaKeys)
         {
             List<CompiledParameterSet> urls = new List<CompiledParameterSet>();
-            Dictionary<string, string> addParameters = new Dictionary<string, string>(), paramReplacements = new Dictionary<string, string>();
-            addParameters.Add("sap_type", null);
-            addParameters.Add("sap_index", null);
-            paramReplacements.Add("sap_type", "xml");
-            string baseURL = getBaseURL(paramReplacements);
+            Dictionary<string, string> paramReplacements = new Dictionary<string, string>(), addParameters = new Dictionary<string, string>();
+            paramReplacements.Add("sap_type", null);
+            paramReplacements.Add("sap_index", null);
+            addParameters.Add("sap_type", "xml");
+            string baseURL = getBaseURL(addParameters);
             ExpressionDictionary expressionDictionary = new ExpressionDictionary();    // must be re-instantiated for each parameters set. getBaseURL can alter the dictionary!
             ExpressionParser expressionParser = new ExpressionParser();
             string paramBasedURL = baseURL;
@@ -102,9 +102,9 @@ namespace Belveza.Ftp4Elo.Configuration
                 foreach (Parameter parameter in activeParameters)
                 {
                     string paramValue = null;
-                    if (addParameters != null && addParameters.ContainsKey(parameter.Name))
+                    if (paramReplacements != null && paramReplacements.ContainsKey(parameter.Name))
                     {
-                        paramValue = addParameters[parameter.Name];
+                        paramValue = paramReplacements[parameter.Name];
                         if (paramValue == null)
                         {
                             continue;
@@ -339,8 +339,8 @@ namespace Belveza.Ftp4Elo.Configuration
         private DataServiceResult queryDataServiceSAPIdxConnector(Dictionary<string, string> metaKeys, string paramSetName = null)
         {
             DataServiceResult dataSvcResult = new DataServiceResult();
-            Dictionary<string, string> addParams = new Dictionary<string, string>(StringComparer.CurrentCultureIgnoreCase),
-                paramReplacements = new Dictionary<string, string>(StringComparer.CurrentCultureIgnoreCase);
+            Dictionary<string, string> paramReplacements = new Dictionary<string, string>(StringComparer.CurrentCultureIgnoreCase),
+                addParams = new Dictionary<string, string>(StringComparer.CurrentCultureIgnoreCase);
             bool truncateLeadingZeros = false;
             Dictionary<string, string> truncateLeadingZeroFields = new Dictionary<string, string>(StringComparer.CurrentCultureIgnoreCase);
 
@@ -361,12 +361,12 @@ namespace Belveza.Ftp4Elo.Configuration
                 }
             }
             
-            addParams.Add("sap_type", null);
-            addParams.Add("sap_index", null);
+            paramReplacements.Add("sap_type", null);
+            paramReplacements.Add("sap_index", null);
 
-            paramReplacements.Add("sap_type", "xml");
+            addParams.Add("sap_type", "xml");
 
-            string xmlData = queryDataRaw(metaKeys, addParams, paramReplacements, dataSvcResult, paramSetName);
+            string xmlData = queryDataRaw(metaKeys, paramReplacements, addParams, dataSvcResult, paramSetName);
 
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xmlData);

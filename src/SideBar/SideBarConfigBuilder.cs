@@ -100,8 +100,7 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
             {
             }
 
-            SideBarTileSet[] arr = targetSets.ToArray();
-            return arr;
+            return targetSets.ToArray();
         }
 
         /// <summary>
@@ -152,8 +151,7 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
             {
             }
 
-            SideBarTilePage[] arr = targetPages.OrderBy(i => i.Rank).ToArray();
-            return arr;
+            return targetPages.OrderBy(i => i.Rank).ToArray();
         }
 
         /// <summary>
@@ -220,8 +218,7 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
                 }
                 m_targetConfig.TileItems.Add(tile);
             }
-            SideBarTileItem[] tileArr = m_targetConfig.TileItems.ToArray();
-            return tileArr;
+            return m_targetConfig.TileItems.ToArray();
         }
 
         /// <summary>

@@ -14,8 +14,8 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
             Repository[] repositories = serverConf.Repositories.GetELORepositories(true);
             Repository activeRepo = null;
 
-            IDialogTools diag = FormsGlobals.QueryDialogTools();
-            bool confirmed = diag.ShowQuestionBox("Do you want to import tiles, pages and tilesets?" + Environment.NewLine
+            IDialogTools tools = FormsGlobals.QueryDialogTools();
+            bool confirmed = tools.ShowQuestionBox("Do you want to import tiles, pages and tilesets?" + Environment.NewLine
                 + "CAUTION: Existing data will be overwritten.");
 
             if (confirmed)
@@ -27,7 +27,7 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
                     else
                     {
                         string[] arr = repositories.Select(i => i.ToString()).ToArray();
-                        int index = diag.PromptOptions("Select ELO repository for import", arr, 300, 300);
+                        int index = tools.PromptOptions("Select ELO repository for import", arr, 300, 300);
                         if (index >= 0)
                             activeRepo = repositories[index];
                     }
@@ -39,22 +39,22 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
                     {
                         using (ELOIXWrapper ixw = activeRepo.GetIXWrapper())
                         {
-                            SideBarConfig bc = JsonConfigStore.GetSingleton().Query<SideBarConfig>() as SideBarConfig;
-                            SideBarConfigBuilder sbbp = new SideBarConfigBuilder(ixw);
-                            SideBarTileItem[] tiles = sbbp.GetTilesFromIX();
-                            SideBarTilePage[] pages = sbbp.GetPagesFromIX();
-                            SideBarTileSet[] tileSets = sbbp.GetTilesetsFromIX();
+                            SideBarConfig sideBarConfig = JsonConfigStore.GetSingleton().Query<SideBarConfig>() as SideBarConfig;
+                            SideBarConfigBuilder builder = new SideBarConfigBuilder(ixw);
+                            SideBarTileItem[] tiles = builder.GetTilesFromIX();
+                            SideBarTilePage[] pages = builder.GetPagesFromIX();
+                            SideBarTileSet[] tileSets = builder.GetTilesetsFromIX();
 
                             if (tiles.Length > 0 || pages.Length > 0 || tileSets.Length > 0)
                             {
-                                sbbp = new SideBarConfigBuilder(ixw, bc);
-                                tiles = sbbp.GetTilesFromIX();
-                                pages = sbbp.GetPagesFromIX();
-                                tileSets = sbbp.GetTilesetsFromIX();
+                                builder = new SideBarConfigBuilder(ixw, sideBarConfig);
+                                tiles = builder.GetTilesFromIX();
+                                pages = builder.GetPagesFromIX();
+                                tileSets = builder.GetTilesetsFromIX();
                             }
                             else
                             {
-                                diag.ShowInfoBox("No tiles/pages/tilesets available in ELO archive. No action performed.");
+                                tools.ShowInfoBox("No tiles/pages/tilesets available in ELO archive. No action performed.");
                             }
                         }
                     }

@@ -289,7 +289,7 @@ namespace Belveza.Ftp4Elo.Configuration
         public string FileName
         {
             get { return m_fileName; }
-            set { m_fileName = value; m_formatRegistry.FillFormarts(); }
+            set { m_fileName = value; m_formatRegistry.FillFormats(); }
         }
         [XmlIgnore]
         public XMLMetaDocumentFormatRegistry FormatRegistry
