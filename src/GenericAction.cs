@@ -36,9 +36,8 @@ namespace Belveza.Ftp4Elo.Configuration
 
 		public override bool TrySetMember(SetMemberBinder binder, Object value)
 		{
-			bool success = true;
 			SetMember(binder.Name, value);
-			return success;
+			return true;
 		}
 
 		public Object GetMember(String name)

@@ -60,8 +60,7 @@ namespace Belveza.Ftp4Elo.Configuration
 
         public override string ToString()
         {
-            string sRet = TableName + "[" + NameField + ":=>" + ValueField + "]";
-            return sRet;
+            return TableName + "[" + NameField + ":=>" + ValueField + "]";
         }
 
         private string m_tableName = null;
