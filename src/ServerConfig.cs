@@ -29,7 +29,7 @@ namespace Belveza.Ftp4Elo.Configuration
         protected string m_fileName = string.Empty;
         protected string m_globalFileIgnoreList = null;
         protected ImportDirCollection m_importDirectories = new ImportDirCollection();
-        protected LPRPortSettingsCollection m_lprAddSettings = new LPRPortSettingsCollection();
+        protected LPRPortSettingsCollection m_lprPorts = new LPRPortSettingsCollection();
         protected HttpServerSettings m_httpServer = new HttpServerSettings();
         protected Belveza.Ftp4Elo.Configuration.Monitoring.Configuration m_monitoringConfig = new Belveza.Ftp4Elo.Configuration.Monitoring.Configuration();
 
@@ -66,7 +66,7 @@ namespace Belveza.Ftp4Elo.Configuration
             m_monitoringConfig.ParentConfig = this;
             m_scheduledTasks.ParentConfig = this;
             m_stagingEnvironments.ParentConfig = this;
-            m_lprAddSettings.ParentConfig = this;
+            m_lprPorts.ParentConfig = this;
             m_globalSettings.ParentConfig = this;
             m_servicePools.ParentConfig = this;
             m_sftpServer.ParentConfig = this;
@@ -328,8 +328,8 @@ namespace Belveza.Ftp4Elo.Configuration
         [XmlElement("lpr")]
         public LPRPortSettingsCollection LPRPorts
         {
-            get { return m_lprAddSettings; }
-            set { m_lprAddSettings = value; m_lprAddSettings.ParentConfig = this; SetDirty(); }
+            get { return m_lprPorts; }
+            set { m_lprPorts = value; m_lprPorts.ParentConfig = this; SetDirty(); }
         }
 
         [XmlElement("httpserver")]

@@ -50,10 +50,8 @@ namespace Belveza.Ftp4Elo.Configuration
         }
         public static ServerConfigCache FromStream(Stream stm)
         {
-            ServerConfigCache retVal = null;
             XmlSerializer ser = new XmlSerializer(typeof(ServerConfigCache));
-            retVal = (ServerConfigCache)ser.Deserialize(stm);
-            return retVal;
+            return (ServerConfigCache)ser.Deserialize(stm);
         }
         #endregion
         #region Setters/Getters

@@ -44,7 +44,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     string format_yyyyMMddHHmmss = "yyyyMMddHHmmss";
                     string format_yyyyMMdd = "yyyyMMdd";
                     string format_ddMMyyyy = "dd.MM.yyyy";
-                    string format_ddMMyyyy2 = "dd-MM-yyyy";
+                    string format_ddMMyyyyDashed = "dd-MM-yyyy";
 
                     DateTime dt;
 
@@ -63,7 +63,7 @@ namespace Belveza.Ftp4Elo.Configuration
                                System.Globalization.DateTimeStyles.None, out dt)))
                             {
 
-                                if (!(converted = DateTime.TryParseExact(m_value, format_ddMMyyyy2, null,
+                                if (!(converted = DateTime.TryParseExact(m_value, format_ddMMyyyyDashed, null,
                                System.Globalization.DateTimeStyles.None, out dt)))
                                 {
                                     dataType = typeof(DateTime);
@@ -90,7 +90,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     dataType = typeof(Int64);
                 }
 
-                if (dataType != (Type)null)
+                if (dataType != null)
                 {
                     foreach (CultureInfo ci in cis)
                     {

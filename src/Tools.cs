@@ -171,7 +171,7 @@ namespace Belveza.Ftp4Elo.Configuration
                     System.Globalization.CultureTypes.InstalledWin32Cultures);
 
             DataTable result = new DataTable();
-            Regex rxNetfw4Shit = new Regex(@"\(([^\)]+)\)");
+            Regex rxParentheses = new Regex(@"\(([^\)]+)\)");
 
             result.Columns.Add("Caption", typeof(string));
             result.Columns.Add("Name", typeof(string));
@@ -180,17 +180,17 @@ namespace Belveza.Ftp4Elo.Configuration
             foreach (CultureInfo inf in info)
             {
                 DataRow dr = result.NewRow();
-                string[] bla = inf.TextInfo.CultureName.Split('-');
+                string[] cultureNameParts = inf.TextInfo.CultureName.Split('-');
                 string caption = inf.EnglishName;
-                if (rxNetfw4Shit.IsMatch(inf.EnglishName))
-                    caption = rxNetfw4Shit.Match(inf.EnglishName).Groups[1].Value;
-                if (bla.Length != 2)
+                if (rxParentheses.IsMatch(inf.EnglishName))
+                    caption = rxParentheses.Match(inf.EnglishName).Groups[1].Value;
+                if (cultureNameParts.Length != 2)
                     continue;
-                if (addedNames.Contains(bla[1]))
+                if (addedNames.Contains(cultureNameParts[1]))
                     continue;
-                dr["Caption"] = caption + " [" + bla[1] + "]";
-                dr["Name"] = bla[1];
-                addedNames.Add(bla[1]);
+                dr["Caption"] = caption + " [" + cultureNameParts[1] + "]";
+                dr["Name"] = cultureNameParts[1];
+                addedNames.Add(cultureNameParts[1]);
                 result.Rows.Add(dr);
             }
             result.AcceptChanges();
@@ -214,9 +214,9 @@ namespace Belveza.Ftp4Elo.Configuration
                 foreach (String javaRTLKeyName in javaRTLSubkeyNames)
                 {
                     RegistryKey javaRTLKey = jreKey.OpenSubKey(javaRTLKeyName);
-                    string fileName = (string)javaRTLKey.GetValue("RuntimeLib", (string)null);
+                    string fileName = (string)javaRTLKey.GetValue("RuntimeLib", null);
                     javaRTLKey.Close();
-                    if (fileName != (string)null)
+                    if (fileName != null)
                     {
                         if (!File.Exists(fileName))
                             fileName = fileName.Replace("\\client\\", "\\server\\");
@@ -232,11 +232,11 @@ namespace Belveza.Ftp4Elo.Configuration
             {
                 foreach (string env in new string[] { "JRE_HOME", "JAVA_HOME" })
                 {
-                    string EnvVal = Environment.GetEnvironmentVariable(env);
-                    if (!string.IsNullOrEmpty(EnvVal) && Directory.Exists(EnvVal))
+                    string envValue = Environment.GetEnvironmentVariable(env);
+                    if (!string.IsNullOrEmpty(envValue) && Directory.Exists(envValue))
                     {
                         string jvmDll = @"bin\server\jvm.dll";
-                        string jvmDllPath = Path.Combine(EnvVal, jvmDll);
+                        string jvmDllPath = Path.Combine(envValue, jvmDll);
                         if (File.Exists(jvmDllPath))
                         {
                             fileLocation = jvmDllPath;
@@ -245,7 +245,7 @@ namespace Belveza.Ftp4Elo.Configuration
                         else
                         {
                             jvmDll = @"bin\client\jvm.dll";
-                            jvmDllPath = Path.Combine(EnvVal, jvmDll);
+                            jvmDllPath = Path.Combine(envValue, jvmDll);
                             if (File.Exists(jvmDllPath))
                             {
                                 fileLocation = jvmDllPath;
@@ -269,8 +269,7 @@ namespace Belveza.Ftp4Elo.Configuration
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services", false))
                 srvs = key.GetSubKeyNames().Where(i => i.ToLower().StartsWith("ftp4elo") || i.ToLower().StartsWith("ddi4elo")).ToList();
 
-            string[] result = srvs.ToArray();
-            return result;
+            return srvs.ToArray();
         }
 
 
@@ -392,7 +391,7 @@ namespace Belveza.Ftp4Elo.Configuration
             if (!string.IsNullOrEmpty(fileLocation) && fileLocation.ToLower().EndsWith("jvm.dll"))
             {
                 // the jvm.dll is in the folder
-                // VersonName\bin\server - we just need "up-two"
+                // VersionName\bin\server - we just need "up-two"
                 fileLocation = Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(fileLocation)));
             }
 
@@ -456,8 +455,7 @@ namespace Belveza.Ftp4Elo.Configuration
             string fileLocation = GetBestJVMPath(serviceName, javaw);
 
             if (string.IsNullOrEmpty(fileLocation))
-                if (string.IsNullOrEmpty(fileLocation))
-                    throw new Exception("Cannot find JAVA installation on system");
+                throw new Exception("Cannot find JAVA installation on system");
 
             jarFile = Path.Combine(libPath, jarFile);
 
@@ -481,9 +479,9 @@ namespace Belveza.Ftp4Elo.Configuration
 
                     for (int i = 0; i < dirs.Count; i++)
                     {
-                        string[] journals = Directory.GetFiles(dirs[i], "*.jar");
-                        for (int f = 0; f < journals.Length; f++)
-                            jars.Add(paths[i] + Path.GetFileName(journals[f]));
+                        string[] jarPaths = Directory.GetFiles(dirs[i], "*.jar");
+                        for (int f = 0; f < jarPaths.Length; f++)
+                            jars.Add(paths[i] + Path.GetFileName(jarPaths[f]));
                     }
 
 
