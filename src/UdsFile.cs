@@ -49,9 +49,9 @@ namespace Belveza.Ftp4Elo.Configuration
             {
                 using (FileStream fStm = File.OpenRead(fileName))
                 {
-                    UdsConfigFile inCF = UdsConfigFile.FromStream(fStm);
-                    inCF.m_fileName = fileName;
-                    return inCF;
+                    UdsConfigFile configFile = UdsConfigFile.FromStream(fStm);
+                    configFile.m_fileName = fileName;
+                    return configFile;
                 }
             }
             else

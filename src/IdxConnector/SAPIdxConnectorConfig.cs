@@ -9,20 +9,20 @@ namespace Belveza.Ftp4Elo.Configuration.IdxConnector
     {
         public static SAPIdxConnectorConfig FromRepository(SAPRepository rep)
         {
-            SAPIdxConnectorConfig tmpRetVal = new SAPIdxConnectorConfig();
-            tmpRetVal.SAPMinConnections = rep.MinConnections;
-            tmpRetVal.SAPMaxConnections = rep.MaxConnections;
-            tmpRetVal.SAPPassword = Belveza.Security.Utils.EncryptPassword(rep.Password);
-            tmpRetVal.SAPUserName = rep.UserName;
-            tmpRetVal.SAPHost = rep.Host;
-            tmpRetVal.SAPClient = rep.Client;
-            tmpRetVal.SAPSystemID = rep.SystemID;
-            tmpRetVal.SAPRepository = rep.Repository;
-            tmpRetVal.SAPLanguage = rep.Language;
-            tmpRetVal.SimulationDir = rep.SimulationDir;
-            tmpRetVal.ActionCount = rep.Actions.Count;
+            SAPIdxConnectorConfig connectorConfig = new SAPIdxConnectorConfig();
+            connectorConfig.SAPMinConnections = rep.MinConnections;
+            connectorConfig.SAPMaxConnections = rep.MaxConnections;
+            connectorConfig.SAPPassword = Belveza.Security.Utils.EncryptPassword(rep.Password);
+            connectorConfig.SAPUserName = rep.UserName;
+            connectorConfig.SAPHost = rep.Host;
+            connectorConfig.SAPClient = rep.Client;
+            connectorConfig.SAPSystemID = rep.SystemID;
+            connectorConfig.SAPRepository = rep.Repository;
+            connectorConfig.SAPLanguage = rep.Language;
+            connectorConfig.SimulationDir = rep.SimulationDir;
+            connectorConfig.ActionCount = rep.Actions.Count;
 
-            var propsFile = (JavaPropertiesFile)tmpRetVal.m_propsFile;
+            var propsFile = (JavaPropertiesFile)connectorConfig.m_propsFile;
             int index = 0;
 
             foreach (var action in rep.Actions)
@@ -41,7 +41,7 @@ namespace Belveza.Ftp4Elo.Configuration.IdxConnector
                 index++;
             }
 
-            return tmpRetVal;
+            return connectorConfig;
         }
 
         private dynamic m_propsFile = new JavaPropertiesFile();

@@ -132,14 +132,14 @@ namespace Belveza.Ftp4Elo.Configuration.SideBar
                         sbPage.Caption = repNode.ShortName;
 
                         ELORepositoryNodeCollection pageSets = m_ixWrapper.CollectChildList(repNode.GUID, null, true, false);
-                        int rank2 = 0;
+                        int setRank = 0;
                         sbPage.TileSets.Clear();
                         foreach(ELORepositoryNode setObj in pageSets)
                         {
                             sbPage.TileSets.Add(new SideBarTileSetRef()
                             {
                                 TileSetId = setObj.GUID,
-                                Rank = rank2++
+                                Rank = setRank++
                             });
                         }
 
